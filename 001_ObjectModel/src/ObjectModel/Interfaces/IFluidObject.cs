@@ -1,0 +1,7 @@
+namespace BrireTix.Fluvio.ObjectModel
+{
+    public interface IFluidObject
+    {
+        IFluid fluid { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrireTix.Fluvio.ObjectModel
+{
+    public interface IResettable
+    {
+        void Reset();
+    }
+}

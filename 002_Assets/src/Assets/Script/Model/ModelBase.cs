@@ -1,0 +1,7 @@
+namespace Game
+{
+    public class ModelBase
+    {
+        public static string ChooseRoleSex = "male";
+    }
+}

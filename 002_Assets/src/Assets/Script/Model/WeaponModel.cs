@@ -1,0 +1,7 @@
+namespace Game
+{
+    class WeaponModel : ModelBase
+    {
+        public static bool LackResource = false;
+    }
+}

@@ -1,0 +1,9 @@
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+    public class ExperiencePoolModel : ModelBase
+    {
+        public long exp;
+    }
+}

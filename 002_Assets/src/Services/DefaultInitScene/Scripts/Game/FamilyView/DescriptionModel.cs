@@ -1,0 +1,9 @@
+namespace Game
+{
+	public class DescriptionModel:ModelBase
+	{
+	public string content;
+	public string title;
+}
+
+}
