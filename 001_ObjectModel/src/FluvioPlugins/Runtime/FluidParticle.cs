@@ -260,20 +260,20 @@ namespace BrireTix.Fluvio
 
 				switch(mFluid.dimensions)
 				{
-					case FluidDimensions.TwoDimensional:
+					case FluidAxes.XY: case FluidAxes.XZ: case FluidAxes.YZ:
 						mSolver = new FluidSolver2D(this);
 					break;
 					
-					case FluidDimensions.ThreeDimensional:
+					case FluidAxes.XYZ:
 						mSolver = new FluidSolver(this as IFluidParticle);
 					break;
 				}
 			}
 
-			else if(mFluid.dimensions == FluidDimensions.TwoDimensional && mSolver.GetType() != typeof(FluidSolver2D))
+			else if(mFluid.dimensions != FluidAxes.XYZ && mSolver.GetType() != typeof(FluidSolver2D))
 				mSolver = new FluidSolver2D(this);
 				
-			else if(mFluid.dimensions == FluidDimensions.ThreeDimensional && mSolver.GetType() == typeof(FluidSolver2D))
+			else if(mFluid.dimensions == FluidAxes.XYZ && mSolver.GetType() == typeof(FluidSolver2D))
 				mSolver = new FluidSolver(this as IFluidParticle);
 
 			mSolver.enabled = true;

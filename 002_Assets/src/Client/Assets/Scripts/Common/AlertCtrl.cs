@@ -57,7 +57,7 @@ public class AlertCtrl : CtrlBase<AlertModel, AlertCtrl>, ICtrlBase
 		model.sOkButtonSprite = okSprite;
 	}
 	
-	public static void Show (string title, string msg, Action callback, string id = "", string okSprite = "")
+	public static void Show (string title, string msg, Action callback = null, string id = "", string okSprite = "")
 	{
 		if (!string.IsNullOrEmpty (id)) {
 			AlertCtrl ctrl = Global.It.WindowMgr.Get<AlertCtrl>(id);
@@ -76,13 +76,13 @@ public class AlertCtrl : CtrlBase<AlertModel, AlertCtrl>, ICtrlBase
 		InstantiateView("Views/Common/AlertView", popUp, null, id);
 	}
 
-	public static void Show (string msg, Action callback, string okSprite = "")
+	public static void Show (string msg, Action callback = null, string okSprite = "")
 	{
 		Show(string.Empty, msg, callback, string.Empty, okSprite);
 	}
 	
 
-	public static void ShowWidthId (string id, string msg, Action callback, string okSprite = "")
+	public static void ShowWidthId (string id, string msg, Action callback = null, string okSprite = "")
 	{
 		Show(string.Empty, msg, callback, id, okSprite);
 	}

@@ -134,12 +134,12 @@ public class ConfirmCtrl : CtrlBase<ConfirmModel, ConfirmCtrl>, ICtrlBase
     }
 
 
-    public static void Show(string title, string msg, Action okCallback, Action cancelCallback)
+    public static void Show(string title, string msg, Action okCallback, Action cancelCallback = null)
     {
         Show(title, msg, okCallback, cancelCallback, string.Empty, string.Empty);
     }
 
-    public static void Show(string msg, Action okCallback, Action cancelCallback)
+    public static void Show(string msg, Action okCallback, Action cancelCallback = null)
     {
         Show("", msg, okCallback, cancelCallback);
     }

@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum Direction
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

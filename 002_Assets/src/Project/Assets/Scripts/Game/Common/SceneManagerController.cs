@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Game
+{
+    //场景切换：场景文件没有写出，按场景名在代码中搭建该场景里的物体（脚本按名字查找的）和挂在上面的脚本，
+    //像加载场景一样先接好各公开字段再激活（Awake/OnEnable，下一帧前Start）；切换时销毁上一个场景的物体
+    public class SceneManagerController
+    {
+        private static SceneManagerController instance;
+        private readonly List<GameObject> sceneRoots = new List<GameObject>();
+
+        public string CurrentScene { get; private set; }
+
+        public static SceneManagerController GetInstance()
+        {
+            return instance ?? (instance = new SceneManagerController());
+        }
+
+        public void ChangeScene(string sceneName)
+        {
+            foreach (var root in sceneRoots)
+            {
+                if (root != null)
+                {
+                    UnityEngine.Object.Destroy(root);
+                }
+            }
+            sceneRoots.Clear();
+
+            switch (sceneName)
+            {
+                case "login":
+                    BuildLogin();
+                    break;
+                case "Adventure":
+                    BuildAdventure();
+                    break;
+                case "MiningMesh":
+                    BuildMiningMesh();
+                    break;
+                default:
+                    Debug.LogError("Scene '" + sceneName + "' couldn't be loaded");
+                    return;
+            }
+            CurrentScene = sceneName;
+            foreach (var root in sceneRoots)
+            {
+                root.SetActive(true);
+            }
+        }
+
+        //场景根物体先不激活，接好字段后统一激活
+        GameObject Root(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            sceneRoots.Add(go);
+            return go;
+        }
+
+        static GameObject Child(GameObject parent, string name, bool active = true)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            go.SetActive(active);
+            return go;
+        }
+
+        //场景脚本所在文件可能尚未编入，按类名挂载
+        static Component AddScript(GameObject go, string typeName)
+        {
+            var type = typeof(SceneManagerController).Assembly.GetType(typeName);
+            if (type == null)
+            {
+                Debug.LogWarning("Scene script " + typeName + " is not in the build");
+                return null;
+            }
+            return go.AddComponent(type);
+        }
+
+        #region login
+        void BuildLogin()
+        {
+            Root("LoadingUIRoot").AddComponent<UIPanel>();
+
+            var scenery = Root("LoginScenery");
+            var sceneCtrl = scenery.AddComponent<LoginSceneCtrl>();
+            var camera = Child(scenery, "Camera").AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = Statics.resolution.y / 2f;
+            sceneCtrl.sceneCamera = camera;
+            sceneCtrl.RolesContainer = Child(scenery, "Roles");
+            sceneCtrl.shadow = Child(scenery, "shadow");
+            sceneCtrl.shadow.AddComponent<SpriteRenderer>();
+
+            WireLoginView();
+        }
+
+        //登录界面预制体 Views/LoginView/LoginView：挂上LoginViewCtrl和各容器，接好它们的公开字段（Instantiate时随之复制）
+        static void WireLoginView()
+        {
+            var view = Resources.Load("Views/LoginView/LoginView") as GameObject;
+            if (view == null || view.GetComponents<LoginViewCtrl>().Length > 0)
+            {
+                return;
+            }
+            Func<string, bool, GameObject> part = (path, active) =>
+            {
+                var go = view.transform.Find(path).gameObject;
+                go.SetActive(active);
+                return go;
+            };
+            view.AddComponent<UIPanel>();
+            var ctrl = view.AddComponent<LoginViewCtrl>();
+            ctrl.mask = part("Mask", false).AddComponent<UIWidget>();
+            ctrl.versionLabel = part("VersionLabel", true).AddComponent<UILabel>();
+            ctrl.AppVersionLabel = part("AppVersionLabel", true).AddComponent<UILabel>();
+            ctrl.usernmameLabel = part("UsernameLabel", false).AddComponent<UILabel>();
+            ctrl.logoutButton = part("LogoutButton", false).AddComponent<UIButton>();
+
+            var buttons = part("ButtonsContainer", false).AddComponent<ButtonsContainer>();
+            buttons.RegisterOrLoginButton = part("ButtonsContainer/RegisterOrLoginButton", true).AddComponent<UIButton>();
+            buttons.QQButton = part("ButtonsContainer/QQButton", false).AddComponent<UIButton>();
+            buttons.WeiXinButton = part("ButtonsContainer/WeiXinButton", false).AddComponent<UIButton>();
+            buttons.GuideButton = part("ButtonsContainer/GuideButton", false).AddComponent<UIButton>();
+            buttons.ctrl = ctrl;
+            ctrl.buttonsContainer = buttons;
+
+            var server = part("ServerContainer", false).AddComponent<ServerContainer>();
+            server.gameObject.AddComponent<UIWidget>();
+            server.ServerLabel = part("ServerContainer/ServerLabel", true).AddComponent<UILabel>();
+            server.TypeSprite = part("ServerContainer/TypeSprite", true).AddComponent<UISprite>();
+            server.ChooseButton = part("ServerContainer/ChooseButton", true).AddComponent<UIButton>();
+            server.PlayButton = part("ServerContainer/PlayButton", true).AddComponent<UIButton>();
+            server.ctrl = ctrl;
+            ctrl.serverContainer = server;
+
+            var list = part("ServerListContainer", false).AddComponent<ServerListContainer>();
+            list.gameObject.AddComponent<UIWidget>();
+            list.background = part("ServerListContainer/Background", true).AddComponent<UISprite>();
+            list.LatelyWidget = part("ServerListContainer/LatelyWidget", true).AddComponent<UIWidget>();
+            list.LatelyGrid = part("ServerListContainer/LatelyWidget/LatelyGrid", true).AddComponent<UIGrid>();
+            list.scrollView = part("ServerListContainer/ScrollView", true).AddComponent<UIScrollView>();
+            list.scrollView.gameObject.AddComponent<UIPanel>();
+            list.grid = part("ServerListContainer/ScrollView/Grid", true).AddComponent<UIGrid>();
+            //服务器条目模板：放在不显示的节点下，复制出的条目是激活的
+            part("ServerListContainer/Template", false);
+            list.serverItem = part("ServerListContainer/Template/ServerItem", true).AddComponent<UIWidget>();
+            var item = list.serverItem.gameObject.AddComponent<ServerItem>();
+            item.serverLabel = part("ServerListContainer/Template/ServerItem/ServerLabel", true).AddComponent<UILabel>();
+            item.typeLabel = part("ServerListContainer/Template/ServerItem/TypeLabel", true).AddComponent<UILabel>();
+            item.chooseSprite = part("ServerListContainer/Template/ServerItem/ChooseSprite", true).AddComponent<UISprite>();
+            list.ctrl = ctrl;
+            ctrl.ServerListContainer = list;
+
+            var board = part("BoardContainer", false).AddComponent<BoardContainer>();
+            board.scrollView = part("BoardContainer/ScrollView", true).AddComponent<UIScrollView>();
+            board.scrollView.gameObject.AddComponent<UIPanel>();
+            board.label = part("BoardContainer/ScrollView/BoardLabel", true).AddComponent<UILabel>();
+            board.button = part("BoardContainer/BoardButton", true).AddComponent<UIButton>();
+            board.ctrl = ctrl;
+            ctrl.boardContainer = board;
+
+            var loginAndRegister = part("LoginAndRegister", false).AddComponent<LoginAndRegisterCtrl>();
+            loginAndRegister.Tab1Toggle = part("LoginAndRegister/Tab1", true).AddComponent<UIToggle>();
+            loginAndRegister.Tab2Toggle = part("LoginAndRegister/Tab2", true).AddComponent<UIToggle>();
+            loginAndRegister.Tab1Toggle.group = loginAndRegister.Tab2Toggle.group = 1;
+            ctrl.LoginAndRegisterCtrl = loginAndRegister;
+
+            var login = part("LoginAndRegister/LoginContainer", true).AddComponent<LoginContainer>();
+            login.userNamrInput = part("LoginAndRegister/LoginContainer/LoginUserInput", true).AddComponent<UIInput>();
+            login.passwordInput = part("LoginAndRegister/LoginContainer/LoginPasswordInput", true).AddComponent<UIInput>();
+            login.loginButton = part("LoginAndRegister/LoginContainer/LoginButton", true).AddComponent<UIButton>();
+
+            var register = part("LoginAndRegister/RegisterContainer", true).AddComponent<RegisterContainer>();
+            register.userNamrInput = part("LoginAndRegister/RegisterContainer/RegisterUserInput", true).AddComponent<UIInput>();
+            register.passwordInput = part("LoginAndRegister/RegisterContainer/RegisterPasswordInput", true).AddComponent<UIInput>();
+            register.passwordAgainInput = part("LoginAndRegister/RegisterContainer/RegisterPasswordAgainInput", true).AddComponent<UIInput>();
+            register.ArgeeLabel = part("LoginAndRegister/RegisterContainer/AgreeLabel", true).AddComponent<UILabel>();
+            register.checkBox = part("LoginAndRegister/RegisterContainer/AgreeCheckBox", true).AddComponent<UIToggle>();
+            register.registerButton = part("LoginAndRegister/RegisterContainer/RegisterButton", true).AddComponent<UIButton>();
+        }
+        #endregion
+
+        #region Adventure
+        //冒险场景：AdventureSceneController按名字查找的物体
+        void BuildAdventure()
+        {
+            var world = Root("AdventureWorld");
+            foreach (var name in new[] { "SphereEarth", "SkyEarth", "EnemyPath1", "EnemyFlyPath1", "EnemyFlyPath2", "EnemyFlyPath3", "EnemyFlyPath4", "daorendonghua", "Roles", "Enemys" })
+            {
+                Child(world, name);
+            }
+            foreach (var name in new[] { "frontLeft", "frontRight", "centerLeft", "centerRight", "backgroundLeft", "backgroundRight" })
+            {
+                Child(world, name).AddComponent<SpriteRenderer>();
+            }
+            for (int i = 1; i <= 5; i++)
+            {
+                Child(world, "roleBox" + i);
+                Child(world, "balloons" + i);
+            }
+        }
+        #endregion
+
+        #region MiningMesh
+        //挖矿场景：MiningMeshSceneController按名字查找的物体，主摄像机上挂MiningMeshMain（Start时打开挖矿界面）
+        void BuildMiningMesh()
+        {
+            var world = Root("MiningMeshWorld");
+            foreach (var name in new[] { "World", "Map", "WorldTiles", "MapTiles", "MiningRange", "MiningMapRange", "mining_top_bg", "landlines" })
+            {
+                Child(world, name);
+            }
+            var mapCamera = Child(world, "MiningMapCamera").AddComponent<Camera>();
+            mapCamera.orthographic = true;
+            var mainCamera = Child(world, "MiningMainCamera").AddComponent<Camera>();
+            mainCamera.orthographic = true;
+            mainCamera.orthographicSize = Statics.resolution.y / 2f;
+            AddScript(mainCamera.gameObject, "MiningMeshMain");
+        }
+        #endregion
+    }
+}

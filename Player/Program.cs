@@ -1,0 +1,188 @@
+// Stand-in for the Unity player (host's part): starts Global, runs the player loop in real time, takes clicks and typing as text commands and prints the open windows.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Game;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        const string Usage = "usage: Player [--center URL] [--prefs FILE] [--settle SECONDS] [--quiet]\n"
+            + "commands on standard input: click NAME | type NAME TEXT | wait SECONDS | show | quit";
+
+        static float settle = 1f;
+
+        public static int Main(string[] args)
+        {
+            string center = null;
+            try
+            {
+                for (int i = 0; i < args.Length; i++)
+                {
+                    switch (args[i])
+                    {
+                        case "--center": center = args[++i]; break;
+                        case "--prefs": Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", args[++i]); break;
+                        case "--settle": settle = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+                        case "--quiet": UnityEngine.Debug.quiet = true; break;
+                        default: throw new ArgumentException(args[i]);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                Console.Error.WriteLine(Usage);
+                return 2;
+            }
+
+            // The data files under Resources: copied beside the program by the build, else the project's folder.
+            if (!Directory.Exists(Path.Combine(AppContext.BaseDirectory, "Resources")))
+            {
+                var dir = FindUp("002_Assets/src/Assets/Resources");
+                if (dir != null) Resources.searchPaths.Add(dir);
+            }
+            Screen.SetResolution(640, 960, true);
+            if (center != null) Singleton<ConfigMapping>.It.userCenter = center.TrimEnd('/');
+
+            new GameObject("Global").AddComponent<Global>();
+            Run(Math.Max(2f, settle));
+            Print();
+
+            string line;
+            while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                try
+                {
+                    switch (parts[0])
+                    {
+                        case "quit": return 0;
+                        case "show": break;
+                        case "wait":
+                            Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                            break;
+                        case "click":
+                            Click(parts.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : "");
+                            Run(settle);
+                            break;
+                        case "type":
+                            TypeInto(parts[1], parts.Length > 2 ? parts[2] : "");
+                            Run(settle);
+                            break;
+                        default:
+                            Console.WriteLine(Usage);
+                            continue;
+                    }
+                }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                {
+                    Console.WriteLine(Usage);
+                    continue;
+                }
+                Print();
+            }
+            if (Application.quitRequested) Console.WriteLine("(the game quit)");
+            return 0;
+        }
+
+        // Frames at the pace of the clock, as on a device, so that replies from the server arrive in game time.
+        static void Run(float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            double start = Time.unscaledTime;
+            while (Time.unscaledTime - start < seconds - 1e-4 && !Application.quitRequested)
+            {
+                PlayerLoop.Frame();
+                double ahead = (Time.unscaledTime - start) - clock.Elapsed.TotalSeconds;
+                if (ahead > 0.001) Thread.Sleep((int)(ahead * 1000));
+            }
+        }
+
+        static Transform UIRoot()
+        {
+            return Global.It != null ? Global.It.UIParentTransform : null;
+        }
+
+        static IEnumerable<GameObject> ActiveBelow(Transform t)
+        {
+            foreach (Transform child in t)
+            {
+                if (!child.gameObject.activeSelf) continue;
+                yield return child.gameObject;
+                foreach (var go in ActiveBelow(child)) yield return go;
+            }
+        }
+
+        static GameObject FindActive(string name)
+        {
+            var root = UIRoot();
+            return root == null ? null : ActiveBelow(root).FirstOrDefault(go => go.name == name);
+        }
+
+        // As NGUI's UICamera does on a tap: the OnClick message to the object.
+        static void Click(string name)
+        {
+            var go = FindActive(name);
+            if (go == null) Console.WriteLine("(no active " + name + ")");
+            else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        static void TypeInto(string name, string text)
+        {
+            var go = FindActive(name);
+            var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
+            if (input == null) Console.WriteLine("(no active input " + name + ")");
+            else input.value = text;
+        }
+
+        // The open windows: the UI root's active children, with their shown labels, inputs and buttons.
+        static void Print()
+        {
+            var root = UIRoot();
+            if (root == null) return;
+            var game = typeof(Global).Assembly;
+            foreach (Transform window in root)
+            {
+                if (!window.gameObject.activeSelf) continue;
+                var scripts = window.GetComponents<MonoBehaviour>().Where(m => m.GetType().Assembly == game).Select(m => m.GetType().Name);
+                Console.WriteLine("[" + window.name + "] " + string.Join(" ", scripts));
+                var buttons = new List<string>();
+                foreach (var go in new[] { window.gameObject }.Concat(ActiveBelow(window)))
+                {
+                    foreach (var label in go.GetComponents<UILabel>())
+                        if (label.enabled && label.alpha > 0 && !string.IsNullOrEmpty(label.text))
+                            Console.WriteLine("  " + go.name + ": " + label.text.Replace("\n", "\\n"));
+                    foreach (var input in go.GetComponents<UIInput>())
+                        Console.WriteLine("  " + go.name + " = \"" + input.value + "\"");
+                    var toggle = go.GetComponents<UIToggle>().FirstOrDefault();
+                    var button = go.GetComponents<UIButton>().FirstOrDefault();
+                    if (toggle != null) buttons.Add(go.name + (toggle.value ? "[x]" : "[ ]"));
+                    else if (button != null) buttons.Add(go.name + (button.isEnabled ? "" : "(disabled)"));
+                    else if (go.GetComponents<UIEventListener>().Any(l => l.onClick != null)) buttons.Add(go.name);
+                }
+                if (buttons.Count > 0) Console.WriteLine("  buttons: " + string.Join(", ", buttons));
+            }
+            Console.WriteLine();
+        }
+
+        static string FindUp(string relative)
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    var path = Path.Combine(dir.FullName, relative);
+                    if (Directory.Exists(path)) return path;
+                }
+            return null;
+        }
+    }
+}
