@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 
-public class WeaponMembersCtrl : Game.CtrlBase<Game.WeaponMembersModel, WeaponMembersCtrl>
+public class WeaponMembersCtrl : Game.CtrlBase<Game.WeaponMembersModel, WeaponMembersCtrl>, Game.ICtrlBase
 {
     UIGrid memberGrid;
     UIPanel panel;

@@ -7,5 +7,11 @@ namespace Game
         public static Queue<Newtonsoft.Json.Linq.JArray> EventsDataQueue = new Queue<Newtonsoft.Json.Linq.JArray>();
         public static bool GuideInted = false;
         public static string CompletedEventId = string.Empty;
+
+        public enum EventEffectTypes
+        {
+            CopyOpened = 4,
+            WeaponGeted = 5
+        }
     }
 }

@@ -158,7 +158,7 @@ namespace Game
                     ctrl.UpdateData(data);
                     ctrl.RefreshView();
                 };
-                InstantiateView("Views/SignInView/SignInView", action, autoCloseOthers: true);
+                InstantiateView("Views/SignInView/SignInView", action);
             }
             else
             {

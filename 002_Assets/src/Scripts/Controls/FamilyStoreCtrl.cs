@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using GameFramework;
 
 namespace Game
 {

@@ -91,10 +91,10 @@ namespace Game
             fightCurrentNum = (int) data[5];
             fightMaxNum = (int) data[6];
             list.Clear();
-            list.Add(new FamilyMainToolItemModel(string.Format(Localization.Get("ywc") + "({0}/{1})",fightCurrentNum,fightMaxNum), 1,true));
-            list.Add(new FamilyMainToolItemModel(Localization.Get("mbys"), 2,true));
-            list.Add(new FamilyMainToolItemModel(Localization.Get("jzsd"), 3,true));
-            list.Add(new FamilyMainToolItemModel(Localization.Get("jzkj"), 4,true));
+            list.Add(new FamilyMainToolItemModel(string.Format(Localization.Get("ywc") + "({0}/{1})",fightCurrentNum,fightMaxNum), 1,true, Localization.Get("jzkd")));
+            list.Add(new FamilyMainToolItemModel(Localization.Get("mbys"), 2,true, Localization.Get("jzkd")));
+            list.Add(new FamilyMainToolItemModel(Localization.Get("jzsd"), 3,true, Localization.Get("jzkd")));
+            list.Add(new FamilyMainToolItemModel(Localization.Get("jzkj"), 4,true, Localization.Get("jzkd")));
         }
 
         public void RefreshView()

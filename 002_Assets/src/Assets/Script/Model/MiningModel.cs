@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Classes;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 

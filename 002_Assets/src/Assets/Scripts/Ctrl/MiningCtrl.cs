@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Floor;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 namespace Game

@@ -162,6 +162,17 @@ namespace Game
             {
                 NetWork.Post(Modules.FriendListForDel, new JArray() { new JArray() }, 1f, null, false);
             });
+
+            // 切磋好友（好友列表的PK按钮）与复仇（消息列表的反击按钮）
+            Messenger.AddListener<string>(NotifyTypes.OpenPKBattleWindow, friendId =>
+            {
+                NetWork.Post(Modules.FriendFight, new JArray(friendId));
+            });
+
+            Messenger.AddListener<string, int>(NotifyTypes.OpenRevengePKBattleWindow, (friendId, messageId) =>
+            {
+                NetWork.Post(Modules.FriendFight, new JArray(friendId, messageId.ToString()));
+            });
         }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using UnityEngine;
-using Message;
 using Newtonsoft.Json.Linq;
 
 namespace Game
@@ -134,7 +133,7 @@ namespace Game
                 {
                     ctrl.UpdateData(data);
                     ctrl.RefreshView();
-                    ctrl.Slide(show: true, Vector3.up, delegate
+                    ctrl.Slide(slideIn: true, Vector3.up, delegate
                     {
                         ctrl.HideAllVisibleWindow();
                     });
@@ -153,7 +152,7 @@ namespace Game
             if (ctrl != null)
             {
                 ctrl.ShowAllVisibleWindow();
-                ctrl.Slide(show: false, Vector3.down, delegate
+                ctrl.Slide(slideIn: false, Vector3.down, delegate
                 {
                     Close();
                 });

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Message;
 using Newtonsoft.Json.Linq;
 
 namespace Game
@@ -124,7 +123,7 @@ namespace Game
                 {
                     ctrl.UpdateData(data);
                     ctrl.RefreshView();
-                    ctrl.Slide(show: true, Vector3.up, delegate
+                    ctrl.Slide(slideIn: true, Vector3.up, delegate
                     {
                         ctrl.HideAllVisibleWindow();
                     });
@@ -143,7 +142,7 @@ namespace Game
             if (ctrl != null)
             {
                 ctrl.ShowAllVisibleWindow();
-                ctrl.Slide(show: false, Vector3.down, delegate
+                ctrl.Slide(slideIn: false, Vector3.down, delegate
                 {
                     Close();
                 });

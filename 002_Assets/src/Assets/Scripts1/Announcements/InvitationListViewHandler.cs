@@ -1,5 +1,4 @@
 using Game;
-using Message;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Message;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Xml;
 using Newtonsoft.Json.Linq;
-using Game.Classes;
 namespace Game
 {
 	public class MiningMeshSceneController

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Collections;
-using Game.Args;
 using Game.Battle;
 
 namespace Game

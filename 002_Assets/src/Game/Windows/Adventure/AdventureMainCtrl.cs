@@ -325,7 +325,7 @@ namespace Game
                     Messenger.Broadcast<PropType>(NotifyTypes.OpenInventoryWindow, PropType.All);
                     break;
                 case "haoyouBtn":
-                    Messenger.Broadcast<FriendsModel.Tabs>(NotifyTypes.OpenFriendsWindow, newMail ? FriendsModel.Tabs.Mails : FriendsModel.Tabs.Friends);
+                    Messenger.Broadcast<FriendsModel.Tabs>(NotifyTypes.OpenFriendsWindow, newMail ? FriendsModel.Tabs.EventNotice : FriendsModel.Tabs.MyFriends);
                     break;
                 case "jingcaihuodongBtn":
                     Messenger.Broadcast(NotifyTypes.OpenActivityListWindow);
@@ -918,6 +918,14 @@ namespace Game
             {
                 ctrl.UpdateCopyItemData(data);
                 ctrl.RefreshCopyItem();
+            }
+        }
+
+        public static void PopOneAdventureReport(string report)
+        {
+            if (ctrl != null)
+            {
+                ctrl.GetChildUILabel("reportLabel").text = report;
             }
         }
 

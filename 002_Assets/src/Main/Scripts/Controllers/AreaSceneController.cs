@@ -264,7 +264,7 @@ namespace Game
                     }
                     else if (powerReq == 1)
                     {
-                        Messenger.Broadcast<int /*areaId*/, int /*worldMapId*/>(NotifyTypes.CallAreaHangUpCopyData, areaId, worldMapId);
+                        Messenger.Broadcast(NotifyTypes.CallAreaHangUpCopyData, new JArray(areaId, worldMapId, 3, -1));
                     }
                     else
                     {

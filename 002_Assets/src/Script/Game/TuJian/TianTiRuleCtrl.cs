@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJson;
 using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

@@ -53,7 +53,7 @@ namespace Game
                             JObject data = dayDatas[id];
                             if (data["state"].ToString() == "1")
                             {
-                                NetWork.Post(Modules.ReceiveNewGuyReward);
+                                NetWork.Post(Modules.ReceiveNewGuyReward, new JArray());
                             }
                         }
                     }

@@ -53,7 +53,7 @@ namespace Game
             switch (e.name)
             {
                 case "okBtn":
-                    NetWork.Post(Modules.StartRetroactive);
+                    NetWork.Post(Modules.StartRetroactive, new JArray());
                     break;
                 case "cancelBtn":
                 case "block":

@@ -152,7 +152,7 @@ namespace Game.Battle
 
         public void UpdateSizeData(BattleModel.SideMotion motion, BattleModel.RoleBattleType type)
         {
-            var team = type == BattleModel.RoleBattleType.BattleAttacker ? model.battleAttackerTeam : model.battleDefencerTeam;
+            var team = type == BattleModel.RoleBattleType.BattleAttacker ? (BattleModel.Team)model.battleAttackerTeam : model.battleDefencerTeam;
             team.iCurrentPower += (int)motion.fPowerEffect+(int)motion.fHurt;
             team.iDefense += (int)motion.fDefenseEffect;
             team.iDodge += (int)motion.fDodgeEffect;
@@ -163,7 +163,7 @@ namespace Game.Battle
         public void RefreshSideUI(BattleModel.RoleBattleType type)
         {
             var con = type==BattleModel.RoleBattleType.BattleAttacker? attackerContainer : defencerContainer;
-            var team = type == BattleModel.RoleBattleType.BattleAttacker ? model.battleAttackerTeam : model.battleDefencerTeam;
+            var team = type == BattleModel.RoleBattleType.BattleAttacker ? (BattleModel.Team)model.battleAttackerTeam : model.battleDefencerTeam;
             var sliderCallback = type == BattleModel.RoleBattleType.BattleAttacker ? "OnAttackerSliderUpdate" : "OnDefencerSliderUpdate";
 
             con.defenseLabel.text = team.iDefense.ToString();
@@ -334,7 +334,7 @@ namespace Game.Battle
         public void RefreshJingJiSprite(BattleModel.RoleBattleType type)
         {
             var con = type == BattleModel.RoleBattleType.BattleAttacker ? attackerContainer : defencerContainer;
-            var team = type == BattleModel.RoleBattleType.BattleAttacker ? model.battleAttackerTeam : model.battleDefencerTeam;
+            var team = type == BattleModel.RoleBattleType.BattleAttacker ? (BattleModel.Team)model.battleAttackerTeam : model.battleDefencerTeam;
             if (!con.jingJiSprite.gameObject.activeSelf)
                 con.jingJiSprite.gameObject.SetActive(true);
             if (team.leagueType == LeagueType.None)

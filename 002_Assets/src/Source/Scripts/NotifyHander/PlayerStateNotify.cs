@@ -57,8 +57,8 @@ namespace Game
 
             Messenger.AddListener<JArray>(NotifyTypes.ResourceChangeSpeed, (data) =>
             {
-                PlayerModel.It.goldPerSecond = (int)data[0];
-                PlayerModel.It.expPerSecond = (int)data[1];
+                PlayerModel.instance.goldPerSecond = (int)data[0];
+                PlayerModel.instance.expPerSecond = (int)data[1];
             });
 
 		    // 获取菜单开关返回

@@ -8,6 +8,9 @@ namespace Game
     {
         public static void Init()
         {
+            // 支付SDK回调的充值结果
+            RechargeHandler.onResult = paid => Messenger.Broadcast<bool>(NotifyTypes.RechargeCompleted, paid);
+
             // 获取充值信息
             Messenger.AddListener(NotifyTypes.CallRechargePanelData, () =>
             {

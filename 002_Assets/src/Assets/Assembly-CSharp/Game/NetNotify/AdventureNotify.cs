@@ -55,7 +55,7 @@ namespace Game
 			});
 			Messenger.AddListener(NotifyTypes.HideAdventureMainPanel, delegate
 			{
-				AdventureMainPanelCtrl.Hide();
+				AdventureMainCtrl.Hide();
 				if (AdventureModel.World != null)
 				{
 					Object.Destroy(AdventureModel.World);
@@ -64,7 +64,7 @@ namespace Game
 			});
 			Messenger.AddListener<string>(NotifyTypes.PopOneAdventureReport, delegate(string report)
 			{
-				AdventureMainPanelCtrl.PopOneAdventureReport(report);
+				AdventureMainCtrl.PopOneAdventureReport(report);
 			});
 			Messenger.AddListener<JArray>(NotifyTypes.PickUpAdventureBoxes, delegate(JArray data)
 			{

@@ -179,7 +179,7 @@ namespace Game
 			});
 			Messenger.AddListener(NotifyTypes.HideAreaHangUpCopyPanel, delegate
 			{
-				CtrlBase<AreaModel, AreaHangUpCopyPanelCtrl>.Close(string.Empty);
+				AdventureMainCtrl.Hide();
 			});
 			Messenger.AddListener<Direction>(NotifyTypes.MakeAreaWorldMove, delegate(Direction dir)
 			{
@@ -231,7 +231,10 @@ namespace Game
 			});
 			Messenger.AddListener<bool>(NotifyTypes.SetAreaHangUpCopyPanelActive, delegate(bool active)
 			{
-				AreaHangUpCopyPanelCtrl.SetActive(active);
+				if (AdventureMainCtrl.ctrl != null)
+				{
+					AdventureMainCtrl.ctrl.gameObject.SetActive(active);
+				}
 			});
 		}
 	}

@@ -4,7 +4,7 @@ using Game;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 
-public class ConsumeDiamondCtrl : CtrlBase<ConsumeDiamondModel, ConsumeDiamondCtrl> {
+public class ConsumeDiamondCtrl : CtrlBase<ConsumeDiamondModel, ConsumeDiamondCtrl>, ICtrlBase {
 
     private UILabel diamondLabel;
     private UILabel timeLabel;

@@ -4,7 +4,7 @@ using Game;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 
-public class ContinueRechargeCtrl : CtrlBase<ContinueRechargeModel, ContinueRechargeCtrl> {
+public class ContinueRechargeCtrl : CtrlBase<ContinueRechargeModel, ContinueRechargeCtrl>, ICtrlBase {
 
     private UILabel daysLabel;
     private AdvenceListContent listView;

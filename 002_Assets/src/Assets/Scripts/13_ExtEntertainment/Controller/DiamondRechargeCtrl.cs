@@ -4,7 +4,7 @@ using Game;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 
-public class DiamondRechargeCtrl : CtrlBase<DiamondRechargeModel, DiamondRechargeCtrl> {
+public class DiamondRechargeCtrl : CtrlBase<DiamondRechargeModel, DiamondRechargeCtrl>, ICtrlBase {
 
     private UILabel diamondLabel;
     private UILabel timeLabel;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using Game;
 
 public class ConsumeDiamondModel : ModelBase {
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using AssemblyCSharp;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using DG.Tweening.Core;
-using Floor;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

@@ -262,6 +262,7 @@ namespace Game
 					{
 						float s = obj["scale"] != null ? (float)obj["scale"] : 1.3f;
 						string type = obj["type"] != null ? obj["type"].ToString() : string.Empty;
+						UI2DSpriteAnimation spriteAnimation;
 						switch (type)
 						{
 
@@ -321,7 +322,7 @@ namespace Game
 								if (roles.ContainsKey(obj["id"].ToString()))
 								{
 									roleSprite = roles[obj["id"].ToString()];
-									UI2DSpriteAnimation spriteAnimation = roleSprite.gameObject.GetComponent<UI2DSpriteAnimation>();
+									spriteAnimation = roleSprite.gameObject.GetComponent<UI2DSpriteAnimation>();
 									spriteAnimation.enabled = true;
 
 									Statics.Set2DSpriteToUI2DSprite(roleSprite, roleSprite.sprite2D.name.Split('_')[0], new Vector3(s, s, 1.0f), index, (int)obj["actionIndex"]);

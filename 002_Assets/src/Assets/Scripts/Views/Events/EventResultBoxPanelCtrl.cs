@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace Game
 {
-    class EventResultBoxPanelCtrl : CtrlBase<EventsModel, EventResultBoxPanelCtrl>
+    class EventResultBoxPanelCtrl : CtrlBase<EventsModel, EventResultBoxPanelCtrl>, ICtrlBase
     {
 
         UILabel titleLbl;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace Game
 {
-    class EventResultDialogPanelCtrl : CtrlBase<EventsModel, EventResultDialogPanelCtrl>
+    class EventResultDialogPanelCtrl : CtrlBase<EventsModel, EventResultDialogPanelCtrl>, ICtrlBase
     {
 
         UILabel titleLbl;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace Game
 {
-    class EventResultNormalPanelCtrl : CtrlBase<EventsModel, EventResultNormalPanelCtrl>
+    class EventResultNormalPanelCtrl : CtrlBase<EventsModel, EventResultNormalPanelCtrl>, ICtrlBase
     {
 
         UILabel titleLbl;

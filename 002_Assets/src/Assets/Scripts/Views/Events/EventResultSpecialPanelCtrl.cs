@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace Game
 {
-    class EventResultSpecialPanelCtrl : CtrlBase<EventsModel, EventResultSpecialPanelCtrl>
+    class EventResultSpecialPanelCtrl : CtrlBase<EventsModel, EventResultSpecialPanelCtrl>, ICtrlBase
     {
 
         UILabel titleLbl;

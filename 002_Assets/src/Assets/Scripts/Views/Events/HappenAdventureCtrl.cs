@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Game
 {
-    class HappenAdventureCtrl : CtrlBase<ModelBase, HappenAdventureCtrl>
+    class HappenAdventureCtrl : CtrlBase<ModelBase, HappenAdventureCtrl>, ICtrlBase
     {
 
         UISprite bg;

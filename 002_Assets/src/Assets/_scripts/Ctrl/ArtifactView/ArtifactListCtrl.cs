@@ -1,12 +1,8 @@
 using System;
 using UnityEngine;
-using LitJson;
-using Ghost.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Ghost.Utils;
 using DG.Tweening;
-using CSharpLua.LuaPattern;
 using System.Linq;
 
 namespace Game

@@ -1,11 +1,7 @@
 using UnityEngine;
-using LitJson;
-using Ghost.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Ghost.Utils;
 using DG.Tweening;
-using CSharpLua.LuaPattern;
 
 namespace Game
 {

@@ -1,11 +1,7 @@
 using System;
 using UnityEngine;
-using LitJson;
-using Ghost.Json;
 using Newtonsoft.Json.Linq;
-using Ghost.Utils;
 using DG.Tweening;
-using CSharpLua.LuaPattern;
 
 namespace Game
 {

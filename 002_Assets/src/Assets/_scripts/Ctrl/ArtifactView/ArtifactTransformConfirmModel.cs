@@ -1,10 +1,6 @@
 using UnityEngine;
-using LitJson;
-using Ghost.Json;
 using Newtonsoft.Json.Linq;
-using Ghost.Utils;
 using DG.Tweening;
-using CSharpLua.LuaPattern;
 
 namespace Game
 {

@@ -1,10 +1,7 @@
 using DG.Tweening;
-using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
-using Ghost.Json;
 using System;
-using Ghost.Utils;
 using Newtonsoft.Json.Linq;
 
 namespace Game

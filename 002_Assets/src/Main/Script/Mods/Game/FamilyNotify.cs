@@ -1,4 +1,3 @@
-using Client.Model;
 
 using Newtonsoft.Json.Linq;
 

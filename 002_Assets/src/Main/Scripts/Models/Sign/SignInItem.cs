@@ -25,7 +25,7 @@ public class SignInItem : MonoBehaviour
     {
         ctrl.model.selectedItem = this;
         button.isEnabled = false;
-        NetWork.Post(Modules.SignIn);
+        NetWork.Post(Modules.SignIn, new Newtonsoft.Json.Linq.JArray());
     }
 
     public void SignInEcho()

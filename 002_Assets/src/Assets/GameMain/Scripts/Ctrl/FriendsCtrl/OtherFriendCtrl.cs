@@ -65,6 +65,7 @@ namespace Game
         }
         public void UpdateData(JArray data, bool heroClickable = true)
         {
+            model.list.Clear();
             foreach (var i in (JArray)data[0])
             {
                 HeroModule hero = new HeroModule((JArray)i);

@@ -159,7 +159,7 @@ namespace Game
             if (ctrl != null)
             {
                 ctrl.ShowAllVisibleWindow();
-                ctrl.Slide(false, Vector3.down, () => { ctrl.Close(); });
+                ctrl.Slide(false, Vector3.down, () => { Close(); });
             }
         }
 

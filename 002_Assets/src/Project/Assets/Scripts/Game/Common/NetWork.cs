@@ -111,7 +111,7 @@ namespace Game
         public static void Post(Module module,
                                          JArray paramStrings,
                                          float delayTime = 1.0f,
-                                         Action<JObject> ac = null,
+                                         Action<JObject> echo = null,
                                          bool enableInterval = false)
         {
             if (!It.networkFlag)
@@ -134,7 +134,7 @@ namespace Game
                                             url,
                                             module.module,
                                             delayTime,
-                                            ac,
+                                            echo,
                                             postData));
                 }
             }

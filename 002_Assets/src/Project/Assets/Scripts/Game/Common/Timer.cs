@@ -27,6 +27,7 @@ namespace Game
             if (runner == null)
             {
                 runner = new GameObject("Timer").AddComponent<Timer>();
+                DontDestroyOnLoad(runner.gameObject);
             }
         }
 

@@ -95,7 +95,7 @@ namespace Game
                     c.RefreshView();
                     c.PopUp();
                 };
-                InstantiateView("Views/MiningView/BuyStrengthView", build, showMask: false);
+                InstantiateView("Views/MiningView/BuyStrengthView", build);
             }
         }
 

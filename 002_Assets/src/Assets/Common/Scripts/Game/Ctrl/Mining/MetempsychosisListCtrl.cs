@@ -201,7 +201,7 @@ public class MetempsychosisListCtrl : Game.CtrlBase<Game.MetempsychosisListModel
             c.RefreshView();
             c.SlideIn();
         };
-        InstantiateView("Views/MetempsychosisListView/MetempsychosisListView", build, showMask: false);
+        InstantiateView("Views/MetempsychosisListView/MetempsychosisListView", build);
     }
 
     public void SlideOut()

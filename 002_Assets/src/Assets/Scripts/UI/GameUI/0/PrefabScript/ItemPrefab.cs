@@ -1,4 +1,3 @@
-using LitJson_PQ; 
 using UnityEngine; 
  
 namespace Game 

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using DG.Tweening.Core;
 using Game;
 using Newtonsoft.Json.Linq;
 using System;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Game
 {
-    class ReceiveMailPanelCtrl : CtrlBase<ModelBase, ReceiveMailPanelCtrl>
+    class ReceiveMailPanelCtrl : CtrlBase<ModelBase, ReceiveMailPanelCtrl>, ICtrlBase
     {
         UILabel windowTitleLabel;
         UIButton backBtn;

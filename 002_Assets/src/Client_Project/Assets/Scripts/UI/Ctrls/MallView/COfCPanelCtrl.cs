@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game
 {
-    class COfCPanelCtrl : CtrlBase<ModelBase, COfCPanelCtrl>
+    class COfCPanelCtrl : CtrlBase<ModelBase, COfCPanelCtrl>, ICtrlBase
     {
         UIButton backBtn;
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Game
 {
-    class ItemInfoPanelCtrl : CtrlBase<ModelBase, ItemInfoPanelCtrl>
+    class ItemInfoPanelCtrl : CtrlBase<ModelBase, ItemInfoPanelCtrl>, ICtrlBase
     {
         //标题
         private UILabel titleLbl;

@@ -1,4 +1,4 @@
-using SampleClassLibrary.Char001;
+using System;
 using UnityEngine;
 
 namespace Game

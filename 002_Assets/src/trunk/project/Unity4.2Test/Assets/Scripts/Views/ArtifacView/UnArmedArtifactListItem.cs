@@ -45,7 +45,7 @@ namespace Game
             this.LevelLabel.text = "Lv" + this.data.iLevel;
             this.NameLabel.text = this.data.sName;
             this.PowerRaiseLabel.text = (this.data.fPowerAddition * 100f) + "%";
-            this.BGSprite.spriteName = Mapping.Mapping.GetMapping(Mapping.Mapping.XmlFile.Mapping, "bg_qualities/bg_quality",this.data.iQuality.ToString(),true).InnerText;
+            this.BGSprite.spriteName = Mapping.GetMapping(Mapping.XmlFile.Mapping, "bg_qualities/bg_quality",this.data.iQuality.ToString(),true).InnerText;
         }
 
         public override void OnSetItemData(int index, object obj)

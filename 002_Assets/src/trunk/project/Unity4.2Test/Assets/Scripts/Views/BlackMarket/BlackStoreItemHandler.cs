@@ -2,8 +2,6 @@ using UnityEngine ;
 using System;
 using System.Collections.Generic ;
 using Newtonsoft.Json.Linq;
-using Mapping ;
-using Module ;
 
 namespace Game
 {
@@ -58,12 +56,12 @@ namespace Game
 					item.gameObject.SetActive (true);
 					JObject artifactData = model.ItemsList [i];
 					item.gameObject.GetChildUISprite ("qualitySprite").spriteName
-							= Mapping.Mapping.GetMapping (Mapping.Mapping.XmlFile.Mapping,"qualities/quality",artifactData ["quality"].ToString (),true).Attributes["sprite"].Value;
+							= Mapping.GetMapping (Mapping.XmlFile.Mapping,"qualities/quality",artifactData ["quality"].ToString (),true).Attributes["sprite"].Value;
 					Statics.SetIconIdToUISprite (item.gameObject.GetChildUISprite ("iconSprite"), artifactData ["iconId"].ToString (), false);
 					item.gameObject.GetChildUILabel ("LvLabel").text = "Lv" + artifactData ["lv"].ToString ();
 					item.gameObject.GetChildUILabel ("nameLabel").text = artifactData ["name"].ToString ();
 					UISprite priceTypeSprite = item.gameObject.GetChildUISprite ("priceTypeSprite");
-					priceTypeSprite.spriteName = Mapping.Mapping.GetMapping (Mapping.Mapping.XmlFile.Mapping,"ArtifactPriceType/type",artifactData ["priceType"].ToString (),true).Attributes["spriteName"].Value;
+					priceTypeSprite.spriteName = Mapping.GetMapping (Mapping.XmlFile.Mapping,"ArtifactPriceType/type",artifactData ["priceType"].ToString (),true).Attributes["spriteName"].Value;
 					priceTypeSprite.MakePixelPerfect ();
 					item.gameObject.GetChildUILabel ("priceLabel").text = artifactData ["price"].ToString ();
 				} else {

@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum AreaNoticeType
+    {
+        Sword,
+        Exclamation,
+        Running,
+        Axe
+    }
+}

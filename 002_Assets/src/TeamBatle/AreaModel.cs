@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Game
+{
+    class AreaModel : ModelBase
+    {
+        public static AreaSceneController SceneCtrl;
+        public static GameObject World;
+    }
+}
