@@ -122,21 +122,21 @@ namespace Player
             }
         }
 
-        static GameObject FindActive(string name)
+        public static GameObject FindActive(string name)
         {
             var root = UIRoot();
             return root == null ? null : ActiveBelow(root).FirstOrDefault(go => go.name == name);
         }
 
         // As NGUI's UICamera does on a tap: the OnClick message to the object.
-        static void Click(string name)
+        public static void Click(string name)
         {
             var go = FindActive(name);
             if (go == null) Console.WriteLine("(no active " + name + ")");
             else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
-        static void TypeInto(string name, string text)
+        public static void TypeInto(string name, string text)
         {
             var go = FindActive(name);
             var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
@@ -144,34 +144,40 @@ namespace Player
             else input.value = text;
         }
 
-        // The open windows: the UI root's active children, with their shown labels, inputs and buttons.
         static void Print()
         {
+            Console.WriteLine(Show());
+        }
+
+        // The open windows: the UI root's active children, with their shown labels, inputs and buttons.
+        public static string Show()
+        {
+            var text = new System.Text.StringBuilder();
             var root = UIRoot();
-            if (root == null) return;
+            if (root == null) return "";
             var game = typeof(Global).Assembly;
             foreach (Transform window in root)
             {
                 if (!window.gameObject.activeSelf) continue;
                 var scripts = window.GetComponents<MonoBehaviour>().Where(m => m.GetType().Assembly == game).Select(m => m.GetType().Name);
-                Console.WriteLine("[" + window.name + "] " + string.Join(" ", scripts));
+                text.AppendLine("[" + window.name + "] " + string.Join(" ", scripts));
                 var buttons = new List<string>();
                 foreach (var go in new[] { window.gameObject }.Concat(ActiveBelow(window)))
                 {
                     foreach (var label in go.GetComponents<UILabel>())
                         if (label.enabled && label.alpha > 0 && !string.IsNullOrEmpty(label.text))
-                            Console.WriteLine("  " + go.name + ": " + label.text.Replace("\n", "\\n"));
+                            text.AppendLine("  " + go.name + ": " + label.text.Replace("\n", "\\n"));
                     foreach (var input in go.GetComponents<UIInput>())
-                        Console.WriteLine("  " + go.name + " = \"" + input.value + "\"");
+                        text.AppendLine("  " + go.name + " = \"" + input.value + "\"");
                     var toggle = go.GetComponents<UIToggle>().FirstOrDefault();
                     var button = go.GetComponents<UIButton>().FirstOrDefault();
                     if (toggle != null) buttons.Add(go.name + (toggle.value ? "[x]" : "[ ]"));
                     else if (button != null) buttons.Add(go.name + (button.isEnabled ? "" : "(disabled)"));
                     else if (go.GetComponents<UIEventListener>().Any(l => l.onClick != null)) buttons.Add(go.name);
                 }
-                if (buttons.Count > 0) Console.WriteLine("  buttons: " + string.Join(", ", buttons));
+                if (buttons.Count > 0) text.AppendLine("  buttons: " + string.Join(", ", buttons));
             }
-            Console.WriteLine();
+            return text.ToString();
         }
 
         static string FindUp(string relative)

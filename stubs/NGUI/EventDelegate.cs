@@ -7,6 +7,7 @@ public class EventDelegate
     public delegate void Callback();
 
     Callback callback;
+    public bool oneShot;
 
     public EventDelegate(Callback call) { callback = call; }
 
@@ -26,7 +27,8 @@ public class EventDelegate
             var del = list[i];
             if (del == null) { list.RemoveAt(i); continue; }
             del.Execute();
-            if (i < list.Count && list[i] == del) ++i;
+            if (del.oneShot) list.Remove(del);
+            else if (i < list.Count && list[i] == del) ++i;
         }
     }
 
@@ -46,6 +48,13 @@ public class EventDelegate
             if (d != null && d.callback == callback) return d;
         var del = new EventDelegate(callback);
         list.Add(del);
+        return del;
+    }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        var del = Add(list, callback);
+        if (del != null) del.oneShot = oneShot;
         return del;
     }
 

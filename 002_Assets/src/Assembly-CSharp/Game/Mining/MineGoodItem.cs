@@ -77,6 +77,7 @@ namespace Game
 		public void RefreshView (Type tp)
 		{
 			type = tp;
+			CancelInvoke ("TimerHandler");
 			price2.SetActive (data.bOffPriceFlag);
 			NGUIUtility.GetChild (price1, "priceLine").SetActive (data.bOffPriceFlag);
 			if (data.bOffPriceFlag) {

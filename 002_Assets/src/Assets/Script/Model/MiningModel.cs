@@ -6,7 +6,7 @@ namespace Game
 {
     public class MiningModel : ModelBase
     {
-        public static MiningSceneController SceneCtrl;
+        public static MiningMeshSceneController SceneCtrl;
         public static GameObject World;
         public static bool Inited;
         public static MiningMeshSceneController MeshSceneCtrl;

@@ -1083,6 +1083,9 @@ namespace Game
 				}
 			}
 		}
+		public void StartAddTileListData(){
+			StartAddTileListData(focusI,focusJ);
+		}
 		public void StartAddTileListData(int x0,int y0){
 			string key = x0 + "_" +y0;
 			if(addTileListData.ContainsKey(key)){

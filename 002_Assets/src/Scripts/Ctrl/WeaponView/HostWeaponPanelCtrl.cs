@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Game
 {
-    class HostWeaponPanelCtrl : CtrlBase<WeaponModel, HostWeaponPanelCtrl>
+    class HostWeaponPanelCtrl : CtrlBase<WeaponModel, HostWeaponPanelCtrl>, ICtrlBase
     {
         private UILabel nameLbl;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Game
 {
-    class HostWeaponUpgradeConfirmCtrl : CtrlBase<WeaponModel, HostWeaponUpgradeConfirmCtrl>
+    class HostWeaponUpgradeConfirmCtrl : CtrlBase<WeaponModel, HostWeaponUpgradeConfirmCtrl>, ICtrlBase
     {
         private UILabel titleLbl;
 

@@ -5,7 +5,6 @@ using System;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using System.Collections;
-using Spine;
 using Game;
 
 public class DuiWuEditCtrl : CtrlBase<DuiWuEditModel, DuiWuEditCtrl>, ICtrlBase

@@ -391,7 +391,7 @@ namespace Game
             else
             {
                 md.searchFriendsList.Clear();
-                if (bb.Type != JTokenType.Null && bb.Count > 0)
+                if (bb != null && bb.Count > 0)
                 {
                     md.searchFriendsList.Add(new FriendsModel.AddFriendData.Friend(bb));
                 }

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Game
+{
+    public class TeamMembersModel : ModelBase
+    {
+        public List<HeroModule> list = new List<HeroModule>();
+        public MemberContainer selectedHero;
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The program as the Player starts it: the server stand-in on a free port, then Global, with the Player's clicks.
+    public abstract class GameRun : IDisposable
+    {
+        protected readonly GameServer.Server server;
+        protected readonly List<string> requests = new List<string>();
+
+        protected GameRun(bool start = true)
+        {
+            ResetStatics();
+            server = new GameServer.Server(0, null) { Log = line => { lock (requests) requests.Add(line); } };
+            server.Start();
+            Singleton<ConfigMapping>.It.userCenter = server.Address;
+            UnityEngine.Screen.SetResolution(640, 960, true);
+            if (start)
+            {
+                new GameObject("Global").AddComponent<Global>();
+                Wait(2);
+            }
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            PlayerLoop.Reset();
+        }
+
+        // A fresh process: no objects, no listeners, no singletons, no saved prefs.
+        static void ResetStatics()
+        {
+            PlayerLoop.Reset();
+            var table = typeof(Messenger).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
+                .Select(f => f.GetValue(null)).OfType<IDictionary>().First();
+            table.Clear();
+            Global.It = null;
+            foreach (var type in typeof(Global).Assembly.GetTypes())
+            {
+                if (type.IsAbstract || type.IsGenericTypeDefinition || type.GetConstructor(Type.EmptyTypes) == null) continue;
+                Type single;
+                try { single = typeof(Singleton<>).MakeGenericType(type); }
+                catch (ArgumentException) { continue; }
+                catch (TypeLoadException) { continue; }
+                foreach (var field in single.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+                    if (!field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
+            }
+        }
+
+        protected static void Wait(float seconds)
+        {
+            PlayerLoop.RunUntil(() => false, seconds);
+        }
+
+        protected static bool WaitFor(Func<bool> done, float seconds = 5)
+        {
+            return PlayerLoop.RunUntil(done, seconds);
+        }
+
+        protected static void Click(string name)
+        {
+            Assert.NotNull(Player.Program.FindActive(name));
+            Player.Program.Click(name);
+            Wait(1);
+        }
+
+        protected static void TypeInto(string name, string text)
+        {
+            Player.Program.TypeInto(name, text);
+        }
+
+        protected static string ScreenText()
+        {
+            return Player.Program.Show();
+        }
+
+        protected static bool Shows(string text)
+        {
+            return ScreenText().Contains(text);
+        }
+    }
+}
