@@ -21,6 +21,7 @@ namespace GameServer
     // the request's ([886, msg, 0, tag] alerts, [887, msg, moduleId] pops a message).
     // Substitution: a JSON string that is exactly one of these tokens is replaced:
     //   "$1".."$9"  the request's Nth parameter (for an "M" request, the Nth sub-request's parameters as an array);
+    //   "$N.M"      the Mth element of that Nth parameter (an "M" request's Nth sub-request's Mth parameter);
     //   "$role"     1 when the account that logged in on this channel (param 1 of 1000/1001/1003 = loginId) has a role, else 0;
     //   "$name", "$loginId", "$usercode"  that role's nickname (set by create role 1001), its loginId and usercode.
     // No file: [module]; an "M" request without its own file: [module, reply of sub 1 without its id, reply of sub 2 ...].
@@ -304,6 +305,8 @@ namespace GameServer
             {
                 if (s.Length == 2 && char.IsDigit(s[1]) && s[1] - '0' >= 1 && s[1] - '0' <= args.Count)
                     return args[s[1] - '1']?.DeepClone();
+                if (s.Length == 4 && s[2] == '.' && s[1] >= '1' && s[1] - '0' <= args.Count && args[s[1] - '1'] is JsonArray sub && s[3] >= '1' && s[3] - '0' <= sub.Count)
+                    return sub[s[3] - '1']?.DeepClone();
                 switch (s)
                 {
                     case "$role": return JsonValue.Create(acc != null && acc.Role != null ? 1 : 0);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Game;
@@ -18,6 +19,8 @@ namespace Game.Tests
         protected GameRun(bool start = true)
         {
             ResetStatics();
+            var res = Path.GetFullPath(Path.Combine(GameServer.Server.FindReplies(), "../../../002_Assets/src/Assets/Resources"));
+            if (!Resources.searchPaths.Contains(res)) Resources.searchPaths.Add(res);
             server = new GameServer.Server(0, null) { Log = line => { lock (requests) requests.Add(line); } };
             server.Start();
             Singleton<ConfigMapping>.It.userCenter = server.Address;
@@ -53,6 +56,32 @@ namespace Game.Tests
                 foreach (var field in single.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
                     if (!field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
             }
+        }
+
+        // From the login screen as a new player: register, play on the listed server, create the role through the
+        // first story (skipped with its pass button) until scene "Adventure" (and its main screen, once that opens).
+        protected void LogIn(string name = "tester")
+        {
+            Click("RegisterOrLoginButton");
+            TypeInto("RegisterUserInput", name);
+            TypeInto("RegisterPasswordInput", "123456");
+            TypeInto("RegisterPasswordAgainInput", "123456");
+            Click("AgreeCheckBox");
+            Click("RegisterButton");
+            Click("PlayButton");
+            if (Player.Program.FindActive("startBtn") != null)
+            {
+                Click("startBtn");
+                Click("10001");
+                Click("sureBtn");
+                Assert.True(WaitFor(() => Player.Program.FindActive("dialogBg") != null, 8));
+                while (Player.Program.FindActive("passBtn") == null && Player.Program.FindActive("bg") != null) Click("bg");
+                Click("passBtn");
+                TypeInto("nameInput", name);
+                Click("sureBtn");
+            }
+            Assert.True(WaitFor(() => SceneManagerController.GetInstance().CurrentScene == "Adventure", 5));
+            WaitFor(() => Player.Program.FindActive("AdventureMainView(Clone)") != null, 2);
         }
 
         protected static void Wait(float seconds)

@@ -185,23 +185,36 @@ namespace Game
         #endregion
 
         #region Adventure
-        //冒险场景：AdventureSceneController按名字查找的物体
+        //冒险场景：AdventureSceneController按名字查找的物体（敌人行走和飞行路线的路点），主摄像机上挂AdventureMain（接好角色层）
         void BuildAdventure()
         {
             var world = Root("AdventureWorld");
-            foreach (var name in new[] { "SphereEarth", "SkyEarth", "EnemyPath1", "EnemyFlyPath1", "EnemyFlyPath2", "EnemyFlyPath3", "EnemyFlyPath4", "daorendonghua", "Roles", "Enemys" })
+            foreach (var name in new[] { "SphereEarth", "SkyEarth", "daorendonghua", "Enemys" })
             {
                 Child(world, name);
+            }
+            var paths = new[] { "EnemyPath1", "EnemyFlyPath1", "EnemyFlyPath2", "EnemyFlyPath3", "EnemyFlyPath4" };
+            for (int p = 0; p < paths.Length; p++)
+            {
+                var path = Child(world, paths[p]);
+                for (int i = 0; i < 3; i++)
+                {
+                    Child(path, "p" + i).transform.localPosition = p == 0 ? new Vector3(5.4f - 2.5f * i, -4.1f, -4.1f) : new Vector3(0.5f * i, -4.1f + 1.5f * i * p, -4.1f + i);
+                }
             }
             foreach (var name in new[] { "frontLeft", "frontRight", "centerLeft", "centerRight", "backgroundLeft", "backgroundRight" })
             {
                 Child(world, name).AddComponent<SpriteRenderer>();
             }
+            var adventureRoles = Child(world, "AdventureRoles", false);
+            var roles = Child(adventureRoles, "Roles");
             for (int i = 1; i <= 5; i++)
             {
-                Child(world, "roleBox" + i);
-                Child(world, "balloons" + i);
+                Child(roles, "roleBox" + i).transform.localPosition = new Vector3(-0.8f * i, 0f, 0f);
+                Child(adventureRoles, "balloons" + i).AddComponent<Animator>();
             }
+            var camera = Child(world, "AdventureCamera").AddComponent<Camera>();
+            camera.gameObject.AddComponent<AdventureMain>().adventureRoles = adventureRoles;
         }
         #endregion
 
