@@ -13,14 +13,14 @@ namespace Player
 {
     public static class Program
     {
-        const string Usage = "usage: Player [--center URL] [--prefs FILE] [--settle SECONDS] [--quiet]\n"
-            + "commands on standard input: click NAME | type NAME TEXT | wait SECONDS | show | quit";
+        const string Usage = "usage: Player [--center URL] [--channel PC|Android|IOS] [--prefs FILE] [--settle SECONDS] [--quiet]\n"
+            + "commands on standard input: click NAME[#N] | type NAME[#N] TEXT | drag NAME[#N] DX DY [HOLD] | press NAME[#N] [SECONDS] | swipe NAME[#N] left|right|up|down | wait SECONDS | show | quit";
 
         static float settle = 1f;
 
         public static int Main(string[] args)
         {
-            string center = null;
+            string center = null, channel = null;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -28,6 +28,7 @@ namespace Player
                     switch (args[i])
                     {
                         case "--center": center = args[++i]; break;
+                        case "--channel": channel = args[++i]; break;
                         case "--prefs": Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", args[++i]); break;
                         case "--settle": settle = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
                         case "--quiet": UnityEngine.Debug.quiet = true; break;
@@ -49,6 +50,8 @@ namespace Player
             }
             Screen.SetResolution(640, 960, true);
             if (center != null) Singleton<ConfigMapping>.It.userCenter = center.TrimEnd('/');
+            // The build's channel (Config.xml <channel>): on Android/IOS the recharge panel and payments go through the game server.
+            if (channel != null) Singleton<ConfigMapping>.It.currentChannnelType = (ConfigMapping.ChannnelTye)Enum.Parse(typeof(ConfigMapping.ChannnelTye), channel, true);
 
             new GameObject("Global").AddComponent<Global>();
             Run(Math.Max(2f, settle));
@@ -75,7 +78,25 @@ namespace Player
                             Run(settle);
                             break;
                         case "type":
-                            TypeInto(parts[1], parts.Length > 2 ? parts[2] : "");
+                            // A name with spaces ("Input Field"): the fewest words that name an active object.
+                            var rest = parts[1] + (parts.Length > 2 ? " " + parts[2] : "");
+                            int cut = rest.IndexOf(' ');
+                            while (cut > 0 && FindActive(rest.Substring(0, cut)) == null && rest.IndexOf(' ', cut + 1) > 0) cut = rest.IndexOf(' ', cut + 1);
+                            TypeInto(cut > 0 ? rest.Substring(0, cut) : rest, cut > 0 ? rest.Substring(cut + 1) : "");
+                            Run(settle);
+                            break;
+                        case "drag":
+                            var move = parts[2].Split(' ');
+                            Drag(parts[1], float.Parse(move[0], CultureInfo.InvariantCulture), float.Parse(move[1], CultureInfo.InvariantCulture),
+                                move.Length > 2 ? float.Parse(move[2], CultureInfo.InvariantCulture) : 0f);
+                            Run(settle);
+                            break;
+                        case "press":
+                            Press(parts[1], parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f);
+                            Run(settle);
+                            break;
+                        case "swipe":
+                            Swipe(parts[1], (FingerGestures.SwipeDirection)Enum.Parse(typeof(FingerGestures.SwipeDirection), parts[2], true));
                             Run(settle);
                             break;
                         default:
@@ -122,10 +143,14 @@ namespace Player
             }
         }
 
+        // NAME#N: the Nth active object of that name, in screen order (rows of a list share their children's names).
         public static GameObject FindActive(string name)
         {
             var root = UIRoot();
-            return root == null ? null : ActiveBelow(root).FirstOrDefault(go => go.name == name);
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
+            else n = 1;
+            return root == null ? null : ActiveBelow(root).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
         }
 
         // As NGUI's UICamera does on a tap: the OnClick message to the object.
@@ -136,12 +161,49 @@ namespace Player
             else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
+        // Typing into an input sets its text; into a popup list, picks that item.
         public static void TypeInto(string name, string text)
         {
             var go = FindActive(name);
             var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
-            if (input == null) Console.WriteLine("(no active input " + name + ")");
-            else input.value = text;
+            var popup = go == null ? null : go.GetComponents<UIPopupList>().FirstOrDefault();
+            if (input != null) input.value = text;
+            else if (popup != null) popup.value = text;
+            else Console.WriteLine("(no active input " + name + ")");
+        }
+
+        // As UICamera does on a drag: OnDragStart, OnDrag with the move, OnDragEnd to the object.
+        // HOLD: seconds the finger rests at the end before it lets go (OnPress true/false around it, as a touch does).
+        public static void Drag(string name, float dx, float dy, float hold = 0f)
+        {
+            var go = FindActive(name);
+            if (go == null) { Console.WriteLine("(no active " + name + ")"); return; }
+            if (hold > 0) go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+            if (hold > 0) Run(hold);
+            go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+            if (hold > 0) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // A finger held down for SECONDS: OnPress(true), OnPress(false), then OnClick as UICamera sends on release, unless its collider went off meanwhile.
+        public static void Press(string name, float seconds)
+        {
+            var go = FindActive(name);
+            if (go == null) { Console.WriteLine("(no active " + name + ")"); return; }
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            Run(seconds);
+            bool hit = go.activeInHierarchy && go.GetComponents<Collider>().All(c => c.enabled);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            if (hit) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        // As FingerGestures' swipe recognizer does: the OnSwipe message with its direction (left, right, up, down) to the object.
+        public static void Swipe(string name, FingerGestures.SwipeDirection direction)
+        {
+            var go = FindActive(name);
+            if (go == null) Console.WriteLine("(no active " + name + ")");
+            else go.SendMessage("OnSwipe", new SwipeGesture { Direction = direction }, SendMessageOptions.DontRequireReceiver);
         }
 
         static void Print()
@@ -169,6 +231,8 @@ namespace Player
                             text.AppendLine("  " + go.name + ": " + label.text.Replace("\n", "\\n"));
                     foreach (var input in go.GetComponents<UIInput>())
                         text.AppendLine("  " + go.name + " = \"" + input.value + "\"");
+                    foreach (var popup in go.GetComponents<UIPopupList>())
+                        text.AppendLine("  " + go.name + " = \"" + popup.value + "\"");
                     var toggle = go.GetComponents<UIToggle>().FirstOrDefault();
                     var button = go.GetComponents<UIButton>().FirstOrDefault();
                     if (toggle != null) buttons.Add(go.name + (toggle.value ? "[x]" : "[ ]"));

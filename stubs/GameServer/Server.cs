@@ -26,7 +26,8 @@ namespace GameServer
     //   "$name", "$loginId", "$usercode"  that role's nickname (set by create role 1001), its loginId and usercode.
     // No file: [module]; an "M" request without its own file: [module, reply of sub 1 without its id, reply of sub 2 ...].
     // Push(module, json) or POST /push/<module> (body = the JSON): answers the next request for that module (0 = any) instead.
-    // Account centre, POST /<name>.pf (form fields): built-in answers; <replies>/<name>.json, when present, is the answer as is.
+    // Account centre, POST /<name>.pf (form fields): built-in answers; <replies>/<name>.json, when present, is the answer as is;
+    // Push("<name>.pf", json) or POST /push/<name>.pf answers the next post to it instead.
     // Optional <replies>/accounts.json: [{"usercode": "...", "password": "...", "role": "nickname or null", "flag": false}].
     public class Server
     {
@@ -46,6 +47,7 @@ namespace GameServer
         readonly Dictionary<string, Account> byLoginId = new Dictionary<string, Account>();
         readonly Dictionary<string, string> channels = new Dictionary<string, string>();
         readonly Dictionary<int, Queue<string>> pushes = new Dictionary<int, Queue<string>>();
+        readonly Dictionary<string, Queue<string>> centerPushes = new Dictionary<string, Queue<string>>();
         HttpListener listener;
         int guests, lastLoginId = 100000;
 
@@ -121,6 +123,17 @@ namespace GameServer
             }
         }
 
+        public void Push(string centerPage, string json)
+        {
+            lock (gate)
+            {
+                var name = Path.GetFileNameWithoutExtension(centerPage);
+                if (!centerPushes.TryGetValue(name, out var q))
+                    centerPushes[name] = q = new Queue<string>();
+                q.Enqueue(json);
+            }
+        }
+
         async Task Loop()
         {
             var l = listener;
@@ -153,7 +166,10 @@ namespace GameServer
                     reply = Game(body);
                 else if (path.StartsWith("/push/"))
                 {
-                    Push(int.Parse(path.Substring(6)), Encoding.UTF8.GetString(body));
+                    if (path.EndsWith(".pf"))
+                        Push(path.Substring(6), Encoding.UTF8.GetString(body));
+                    else
+                        Push(int.Parse(path.Substring(6)), Encoding.UTF8.GetString(body));
                     Log("push " + path.Substring(6));
                     reply = Encoding.UTF8.GetBytes("{}");
                 }
@@ -367,6 +383,11 @@ namespace GameServer
         string Center(string name, Dictionary<string, string> f)
         {
             Log(name + ".pf " + string.Join(" ", f.Where(p => p.Key != "password").Select(p => p.Key + "=" + p.Value)));
+            lock (gate)
+            {
+                if (centerPushes.TryGetValue(name, out var pushed) && pushed.Count > 0)
+                    return JsonNode.Parse(pushed.Dequeue(), null, In).ToJsonString(Out);
+            }
             var file = Path.Combine(Replies, name + ".json");
             if (File.Exists(file))
                 return JsonNode.Parse(File.ReadAllText(file), null, In).ToJsonString(Out);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's input controls (UIWidgetContainer, UIButtonColor, UIButton, UIToggle, UIProgressBar, UISlider, UIInput, UIPopupList): state, clicks, onChange lists.
+// Stand-in for NGUI's input controls (UIWidgetContainer, UIButtonColor, UIButton, UIToggle, UIToggledObjects, UIProgressBar, UISlider, UIInput, UIPopupList): state, clicks, onChange lists.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -107,6 +107,23 @@ public class UIToggle : UIWidgetContainer
     }
 }
 
+// Held by a toggle in a view: shows the "activate" objects (and hides the "deactivate" ones) while the toggle is on.
+public class UIToggledObjects : MonoBehaviour
+{
+    public List<GameObject> activate = new List<GameObject>();
+    public List<GameObject> deactivate = new List<GameObject>();
+
+    void Awake() { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
+
+    void Toggle()
+    {
+        if (!enabled) return;
+        bool on = UIToggle.current.value;
+        foreach (var go in activate) if (go != null) go.SetActive(on);
+        foreach (var go in deactivate) if (go != null) go.SetActive(!on);
+    }
+}
+
 public class UIProgressBar : UIWidgetContainer
 {
     public static UIProgressBar current;
@@ -185,5 +202,14 @@ public class UIPopupList : UIWidgetContainer
             try { EventDelegate.Execute(onChange); }
             finally { current = null; }
         }
+    }
+
+    // The selection the view holds is applied at Start, notifying onChange, as NGUI does.
+    void Start()
+    {
+        if (mSelected == null) return;
+        var s = mSelected;
+        mSelected = null;
+        value = s;
     }
 }

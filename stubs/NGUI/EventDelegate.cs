@@ -2,21 +2,42 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// A copy (Instantiate) keeps a script's method with its target remapped, as NGUI serialises target and method; a lambda's is lost.
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
-    Callback callback;
+    [System.NonSerialized] Callback callback;
+    Object target;
+    System.Reflection.MethodInfo method;
     public bool oneShot;
 
-    public EventDelegate(Callback call) { callback = call; }
+    EventDelegate() { }
+    public EventDelegate(Callback call)
+    {
+        callback = call;
+        target = call == null ? null : call.Target as Object;
+        if (!ReferenceEquals(target, null)) method = call.Method;
+    }
+
+    Callback Call
+    {
+        get
+        {
+            if (callback == null && !ReferenceEquals(target, null) && method != null)
+                callback = (Callback)System.Delegate.CreateDelegate(typeof(Callback), target, method);
+            return callback;
+        }
+    }
 
     public void Execute()
     {
-        if (callback == null) return;
-        var target = callback.Target as Object;
+        var call = Call;
+        if (call == null) return;
+        var target = call.Target as Object;
         if (!ReferenceEquals(target, null) && target == null) return;
-        callback();
+        call();
     }
 
     public static void Execute(List<EventDelegate> list)
@@ -45,7 +66,7 @@ public class EventDelegate
     {
         if (list == null) return null;
         foreach (var d in list)
-            if (d != null && d.callback == callback) return d;
+            if (d != null && d.Call == callback) return d;
         var del = new EventDelegate(callback);
         list.Add(del);
         return del;
@@ -61,7 +82,7 @@ public class EventDelegate
     public static bool Remove(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return false;
-        int i = list.FindIndex(d => d != null && d.callback == callback);
+        int i = list.FindIndex(d => d != null && d.Call == callback);
         if (i < 0) return false;
         list.RemoveAt(i);
         return true;

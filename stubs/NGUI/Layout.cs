@@ -166,6 +166,16 @@ public class UIScrollView : MonoBehaviour
 public class UIDragScrollView : MonoBehaviour
 {
     public UIScrollView scrollView;
+
+    // A drag on the object moves its scroll view (the one set, else the nearest above) along the view's axis.
+    void OnDrag(Vector2 delta)
+    {
+        var sv = scrollView != null ? scrollView : NGUITools.FindInParents<UIScrollView>(gameObject);
+        if (!enabled || sv == null) return;
+        if (sv.movement == UIScrollView.Movement.Horizontal) delta.y = 0f;
+        else if (sv.movement == UIScrollView.Movement.Vertical) delta.x = 0f;
+        sv.MoveRelative(new Vector3(delta.x, delta.y, 0f));
+    }
 }
 
 public class UICenterOnChild : MonoBehaviour

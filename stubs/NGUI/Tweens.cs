@@ -253,7 +253,8 @@ public class UISpriteAnimation : MonoBehaviour
     int mIndex;
     float mDelta;
 
-    public bool isPlaying { get { return mActive && Frames().Count > 1; } }
+    // As NGUI: a looping animation plays on; one that does not loop and has no frames (art not rebuilt) ends at once.
+    public bool isPlaying { get { return mActive && (loop || Frames().Count > 1); } }
 
     List<string> Frames()
     {

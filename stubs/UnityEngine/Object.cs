@@ -144,12 +144,21 @@ namespace UnityEngine
                     bool unityRules = IsGameAssembly(t.Assembly);
                     foreach (var fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (fi.IsNotSerialized || unityRules && (fi.IsInitOnly || !(fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)))) continue;
+                        // Unity serialises no C# delegates (UIEventListener.onClick, Action fields): a copy starts without them.
+                        if (fi.IsNotSerialized || typeof(Delegate).IsAssignableFrom(fi.FieldType) || unityRules && (fi.IsInitOnly || !(fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)))) continue;
                         list.Add(fi);
                     }
                 }
                 return fieldCache[type] = list.ToArray();
             }
+        }
+
+        // Unity serialises no field of a plain class without [Serializable] (a window's model): the copy keeps its own new one.
+        static bool UnitySerialized(Type t)
+        {
+            if (t.IsArray) return UnitySerialized(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return UnitySerialized(t.GetGenericArguments()[0]);
+            return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsSerializable && t.Assembly != typeof(object).Assembly;
         }
 
         // The project's own scripts copy as Unity serialises them (public or [SerializeField] fields); stand-ins copy all their state but [NonSerialized] fields.

@@ -19,6 +19,8 @@ namespace Game.Tests
         protected GameRun(bool start = true)
         {
             ResetStatics();
+            // Game time runs ahead of the clock: enough pool threads that the server and WWW's blocking sends answer at once.
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
             var res = Path.GetFullPath(Path.Combine(GameServer.Server.FindReplies(), "../../../002_Assets/src/Assets/Resources"));
             if (!Resources.searchPaths.Contains(res)) Resources.searchPaths.Add(res);
             server = new GameServer.Server(0, null) { Log = line => { lock (requests) requests.Add(line); } };
@@ -62,26 +64,36 @@ namespace Game.Tests
         // first story (skipped with its pass button) until scene "Adventure" (and its main screen, once that opens).
         protected void LogIn(string name = "tester")
         {
-            Click("RegisterOrLoginButton");
+            ClickWhenShown("RegisterOrLoginButton");
             TypeInto("RegisterUserInput", name);
             TypeInto("RegisterPasswordInput", "123456");
             TypeInto("RegisterPasswordAgainInput", "123456");
             Click("AgreeCheckBox");
             Click("RegisterButton");
-            Click("PlayButton");
+            ClickWhenShown("PlayButton");
+            WaitFor(() => Player.Program.FindActive("startBtn") != null || SceneManagerController.GetInstance().CurrentScene == "Adventure", 30);
             if (Player.Program.FindActive("startBtn") != null)
             {
                 Click("startBtn");
                 Click("10001");
                 Click("sureBtn");
-                Assert.True(WaitFor(() => Player.Program.FindActive("dialogBg") != null, 8));
-                while (Player.Program.FindActive("passBtn") == null && Player.Program.FindActive("bg") != null) Click("bg");
+                Assert.True(WaitFor(() => Player.Program.FindActive("dialogBg") != null, 10));
+                for (int i = 0; i < 5 && Player.Program.FindActive("passBtn") == null; i++) Click("bg");
                 Click("passBtn");
                 TypeInto("nameInput", name);
                 Click("sureBtn");
             }
-            Assert.True(WaitFor(() => SceneManagerController.GetInstance().CurrentScene == "Adventure", 5));
-            WaitFor(() => Player.Program.FindActive("AdventureMainView(Clone)") != null, 2);
+            Assert.True(WaitFor(() => SceneManagerController.GetInstance().CurrentScene == "Adventure", 30));
+            WaitFor(() => Player.Program.FindActive("AdventureMainView(Clone)") != null, 10);
+        }
+
+        // Clicks once the object shows (after a server reply, which may take longer than a frame), a frame later, as a
+        // tap comes: the Start of the scripts just activated (which hooks their buttons) runs in the next frame.
+        protected static void ClickWhenShown(string name, float seconds = 30)
+        {
+            WaitFor(() => Player.Program.FindActive(name) != null, seconds);
+            PlayerLoop.Frame();
+            Click(name);
         }
 
         protected static void Wait(float seconds)
@@ -96,7 +108,7 @@ namespace Game.Tests
 
         protected static void Click(string name)
         {
-            Assert.NotNull(Player.Program.FindActive(name));
+            Assert.True(Player.Program.FindActive(name) != null, "no active " + name + "\n" + ScreenText());
             Player.Program.Click(name);
             Wait(1);
         }

@@ -49,6 +49,7 @@ namespace Game
         {
             monsterInfo.UpdateData(model.monster);
             TitleLabel.text = string.Format("No.{0} BOSS", FamilyMonsterModel.bossNumber);
+            DoAddChild();
         }
 
         private void DoAddChild()
@@ -76,6 +77,7 @@ namespace Game
                 }
                 FamilyMonsterPartner src = item.GetComponent<FamilyMonsterPartner>();
                 src.UpdateData(data);
+                src.RefreshView();
                 grid.Reposition();
                 yield return null;
             }

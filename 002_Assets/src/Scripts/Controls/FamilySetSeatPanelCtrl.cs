@@ -96,7 +96,7 @@ namespace Game
                 list.Add(new FamilyMembersViewItemModel(item[0].ToString(), item[1].ToString(), item[2].ToString(), (int)item[3], string.Empty, string.Empty, (bool)item[4] ? FamilySeatType.ViceLeader : FamilySeatType.Member,false));
             }
             content.SetData(list.Cast<object>().ToList());
-            currentNum = 0;
+            currentNum = getViceLeaderList().Count;
             maxNum = 2;
         }
         #endregion

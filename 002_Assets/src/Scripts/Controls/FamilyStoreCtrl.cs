@@ -51,6 +51,8 @@ namespace Game
             AdvenceListContent content = this.GetComponentInChildren<AdvenceListContent>();
             content.SetData(model.list.Cast<object>().ToList());
             TimeLabel.text = string.Format(Localization.Get("xcsx"), model.refreshTime);
+            Timer.RemoveTimer("fStoreRefresh");
+            Timer.AddTimer("fStoreRefresh", model.refreshSeconds, null, OnTimeEnd);
         }
 
         public void UpdateData(JArray data)
@@ -91,8 +93,6 @@ namespace Game
         public void SlideIn()
         {
             NGUITools.BringForward(this.gameObject);
-            Timer.RemoveTimer("fStoreRefresh");
-            Timer.AddTimer("fStoreRefresh", model.refreshSeconds, null, OnTimeEnd);
             Slide(true, Vector3.up, () =>
             {
                 HideAllVisibleWindow();

@@ -38,6 +38,7 @@ namespace Game
                 name = (string)data[3][1];
                 isOut = !(bool)data[4];
                 desc = (string)data[5];
+                zheCost = cost;
                 if (data.Count>6)
                 {
                     count = (int)data[6];

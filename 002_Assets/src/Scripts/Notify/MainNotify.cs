@@ -46,7 +46,7 @@ namespace Game
                             AlertCtrl.Show(Localization.Get("tishi"), objArr[0].ToString(), () =>
                             {
                                 Messenger.Broadcast(NotifyTypes.CallRechargePanelData);
-                            }, "chongzhi");
+                            }, string.Empty, "chongzhi");
                             break;
                         }
                     default:

@@ -38,8 +38,18 @@ namespace Game
         private long _lGold;
         public long lGold
         {
-            get;
-            set;
+            get
+            {
+                return _lGold;
+            }
+            set
+            {
+                if (value != _lGold)
+                {
+                    this.dataChanged = true;
+                    _lGold = value;
+                }
+            }
         }
 
         public bool dataChanged;

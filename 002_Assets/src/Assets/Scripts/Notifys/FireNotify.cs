@@ -28,6 +28,26 @@ namespace Game
                 animateFlag = aniFlag;
                 NetWork.Post(Modules.FireInfo, new JArray(), 1f, null, false);
             });
+            // 打开批量解雇
+            Messenger.AddListener(NotifyTypes.OpenBatchFireWindow, () =>
+            {
+                NetWork.Post(Modules.BatchFireInfo, new JArray(), 1f, null, false);
+            });
+            Messenger.AddListener<JObject>(NotifyTypes.BatchFireInfoEcho, jn =>
+            {
+                if (BatchFireCtrl.ctrl == null)
+                {
+                    BatchFireCtrl.Show((JArray)jn["data"][0]);
+                }
+            });
+            // 批量解雇返回
+            Messenger.AddListener<JObject>(NotifyTypes.BatchFireEcho, jn =>
+            {
+                if (BatchFireCtrl.ctrl != null)
+                {
+                    BatchFireCtrl.ctrl.OnBatchFireEchoUpdate();
+                }
+            });
             // 单个篝火
             Messenger.AddListener<JObject>(NotifyTypes.SingleFireEcho, (jn) =>
             {

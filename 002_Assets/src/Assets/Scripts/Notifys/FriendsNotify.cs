@@ -166,11 +166,13 @@ namespace Game
             // 切磋好友（好友列表的PK按钮）与复仇（消息列表的反击按钮）
             Messenger.AddListener<string>(NotifyTypes.OpenPKBattleWindow, friendId =>
             {
+                PKWinnerModel.sFriendIdToPK = friendId;
                 NetWork.Post(Modules.FriendFight, new JArray(friendId));
             });
 
             Messenger.AddListener<string, int>(NotifyTypes.OpenRevengePKBattleWindow, (friendId, messageId) =>
             {
+                PKWinnerModel.sFriendIdToPK = friendId;
                 NetWork.Post(Modules.FriendFight, new JArray(friendId, messageId.ToString()));
             });
         }

@@ -26,6 +26,30 @@ namespace Game
                     RecruitCtrl.ctrl.RefreshView();
                 }
             });
+
+            // 十连抽
+            Messenger.AddListener(NotifyTypes.OpenTenMemberWindow, () =>
+            {
+                RecruitModel.isRequesting = true;
+                NetWork.Post(Modules.TenMemberModule, new JArray());
+            });
+
+            // 十连抽返回
+            Messenger.AddListener<JObject>(NotifyTypes.TenMemberEcho, (obj) =>
+            {
+                Messenger.Broadcast(NotifyTypes.OpenPlayerStateWindow);
+                TenMemberCtrl ctrl = TenMemberCtrl.ctrl;
+                if (ctrl != null)
+                {
+                    ctrl.UpdateData((JArray)obj["data"][0]);
+                    ctrl.RefreshView();
+                    RecruitModel.isRequesting = false;
+                }
+                else
+                {
+                    TenMemberCtrl.Show((JArray)obj["data"][0]);
+                }
+            });
         }
     }
 }

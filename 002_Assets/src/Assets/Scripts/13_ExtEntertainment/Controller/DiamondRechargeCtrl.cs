@@ -114,6 +114,12 @@ public class DiamondRechargeCtrl : CtrlBase<DiamondRechargeModel, DiamondRecharg
         Messenger.Broadcast(NotifyTypes.OpenDiamondRechargeWindow);
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Game.Timer.RemoveTimer("DiamondRechargeTimer");
+    }
+
     private void Update()
     {
 

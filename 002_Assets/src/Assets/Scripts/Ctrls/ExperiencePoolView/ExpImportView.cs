@@ -33,17 +33,20 @@ namespace Game
         protected override void InitEventListeners()
         {
             EventDelegate.Add(backButton.onClick, OnBackClick);
+            Messenger.AddListener<MemberContainer>("OnHeroButtonClick", OnHeroButtonClick);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            Messenger.RemoveListener<MemberContainer>("OnHeroButtonClick", OnHeroButtonClick);
         }
 
         private void OnHeroButtonClick(MemberContainer heroCom)
         {
             HeroModule hero = heroCom.heroData;
             selectedHero = heroCom;
+            Messenger.Broadcast<HeroModule>(NotifyTypes.OpenExpImpConfirmWindow, hero);
         }
 
         void OnBackClick()
@@ -57,6 +60,7 @@ namespace Game
         /// <param name="data"></param>
         public void UpdateData(JArray data)
         {
+            model.list.Clear();
             foreach (JArray item in (JArray)data[0])
             {
                 HeroModule info = new HeroModule(item);

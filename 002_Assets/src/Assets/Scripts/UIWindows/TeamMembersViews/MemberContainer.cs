@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -54,10 +55,10 @@ namespace Game
             UIEventListener.Get(roleSprite.gameObject).onClick = OnRoleClick;
         }
 
+        //只有部分列表（解雇列表）的行带这些控件
         private T GetOptional<T>(string name) where T : Component
         {
-            GameObject child = NGUIUtility.GetChild(gameObject, name, false);
-            return child != null ? child.GetComponent<T>() : null;
+            return GetComponentsInChildren<T>(true).FirstOrDefault(c => c.name == name);
         }
 
         private void OnRoleClick(GameObject go)

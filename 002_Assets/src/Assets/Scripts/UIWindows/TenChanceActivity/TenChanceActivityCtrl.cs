@@ -73,6 +73,12 @@ public class TenChanceActivityCtrl : CtrlBase<TenChanceActivityModel, TenChanceA
         Messenger.Broadcast(NotifyTypes.OpenTenChanceActivityWindow);
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Timer.RemoveTimer("TenChanceActivityTimer");
+    }
+
     public void SlideOut()
     {
         ShowAllVisibleWindow();

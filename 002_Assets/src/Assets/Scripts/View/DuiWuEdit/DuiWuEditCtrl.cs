@@ -385,7 +385,7 @@ public class DuiWuEditCtrl : CtrlBase<DuiWuEditModel, DuiWuEditCtrl>, ICtrlBase
 		{
 			DragDropCtrl dragCtrl = selectedItem.GetComponent<DragDropCtrl>();
 			HeroModule targetHero = dragCtrl.data;
-			HeroModule newHero = listCtrl.model.list.FirstOrDefault(n => n.iId == (int)data[0][4]);
+			HeroModule newHero = listCtrl.model.list.FirstOrDefault(n => n.iId == (int)data[2][2]);
 			if(newHero != null)
 			{
 				newHero.iSite = targetHero.iSite;

@@ -146,7 +146,9 @@ namespace Game
         internal void TranformArtifactEcho()
         {
             model.list.Remove(model.selectedItem.data);
-            infiniteList.SetData(model.list.Cast<object>().ToList());
+            model.iArtifactCount--;
+            model.iArtifactPower += model.selectedItem.data.iArtifactPower;
+            RefreshView();
         }
 
         void ICtrlBase.DestoryWindow()

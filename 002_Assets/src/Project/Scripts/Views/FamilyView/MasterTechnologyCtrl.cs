@@ -135,7 +135,7 @@ namespace Game
                     model.conDesc = Localization.Get("ymj");
                 }
             }
-            model.up = new MasterTechnologyModel.TechnologyUpItem { cost = (int)data[4], speed = (int)data[6], donateTimes = (int)data[7],maxDonateTimes = (int)data[9] , windowType = model.windowType};
+            model.up = new MasterTechnologyModel.TechnologyUpItem { cost = (int)data[4], speed = (int)data[6], donateTimes = (int)data[7],maxDonateTimes = (int)data[9] , type = model.windowType, windowType = model.windowType};
             model.up.droplist = new List<DropModel>();
             foreach (var item in (JArray)data[5])
             {

@@ -34,6 +34,7 @@ public class MonstetInfo : Game.UIMerthodExtension
     public void UpdateData(FamilyMonsterModel.FamilyMonster da)
     {
         data = da;
+        RefreshView();
     }
 
     private void RefreshView()

@@ -48,7 +48,7 @@ namespace Game {
                     Statics.SetIconIdToUISprite(iconSprite, drop.sIconId, false);
                 } else {
                     var obj = NGUITools.AddChild(grid.gameObject, role);
-                    var iconSprite = NGUIUtility.GetChildComponent<UI2DSprite>(gameObject, "RoleSprite");
+                    var iconSprite = NGUIUtility.GetChildComponent<UI2DSprite>(obj, "RoleSprite");
                     var sprite = obj.GetComponent<UISprite>();
                     sprite.spriteName = Mapping.GetMapping(Mapping.XmlFile.Mapping, "qualities/quality", drop.iQuality.ToString(), true).Attributes["sprite"].Value;
                     Statics.Set2DSpriteToUI2DSprite(iconSprite, drop.sIconId, new Vector3(1.5f, 1.5f, 1f), 6, 0, 32);

@@ -65,6 +65,7 @@ namespace Game
 
             //取得已拥有神器ITEM数据同步
             var seledtedArtifactData = ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.data;
+            model.artifact.iQuality = seledtedArtifactData.iQuality;
 
             seledtedArtifactData.DeepCopy(model.artifact);
         }

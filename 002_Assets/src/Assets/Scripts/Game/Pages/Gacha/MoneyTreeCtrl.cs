@@ -114,6 +114,7 @@ namespace Game
 					playButton.gameObject.SetActive(false);
 					over.SetActive(true);
 				}else{
+					playButton.gameObject.SetActive(true);
 					over.SetActive(false);
 					if(ani != null){
 						if(ani.IsPlaying())

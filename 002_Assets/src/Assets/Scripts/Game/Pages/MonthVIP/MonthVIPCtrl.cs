@@ -137,8 +137,10 @@ namespace Game
 			var morelbl = NGUIUtility.GetChildUILabel(go,"MoreDescLabel");
 			if(md.iType != 4 && !string.IsNullOrEmpty(md.desc))
 			{
+				bool grow = morelbl.text != md.desc;
 				morelbl.text = md.desc;
-				go.GetComponent<UIWidget>().height += morelbl.height + 30;
+				if(grow)
+					go.GetComponent<UIWidget>().height += morelbl.height + 30;
 			}
 			else if(md.iType != 4)
 			{

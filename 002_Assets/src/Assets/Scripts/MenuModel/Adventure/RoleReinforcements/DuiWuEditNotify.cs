@@ -103,6 +103,15 @@ namespace Game
                 Messenger.Broadcast(NotifyTypes.OpenPlayerStateWindow);
             }));
 
+            Messenger.AddListener<JObject>(NotifyTypes.RequestPopertyEcho, (delegate(JObject jn)
+            {
+                DuiWuEditCtrl ctrl = CtrlBase<DuiWuEditModel, DuiWuEditCtrl>.ctrl;
+                if (ctrl != null)
+                {
+                    ctrl.RequestPopertyEcho((JArray)jn["data"]);
+                }
+            }));
+
             Messenger.AddListener<JObject>(NotifyTypes.OrderSitesEcho, (delegate(JObject jn)
             {
             }));

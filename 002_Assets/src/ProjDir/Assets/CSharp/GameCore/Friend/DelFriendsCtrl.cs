@@ -19,10 +19,11 @@ namespace Game
             EventDelegate.Add(GetChildUIButton("BackButton").onClick, SlideOut);
         }
 
+        //data: FriendsList的返回 [好友列表, 赠送数...]
         public void UpdateData(JArray data)
         {
             model.friendsList = new List<DelFriendsModel.Friend>();
-            foreach (JArray fri in data)
+            foreach (JArray fri in (JArray)data[0])
             {
                 model.friendsList.Add(new DelFriendsModel.Friend(fri));
             }

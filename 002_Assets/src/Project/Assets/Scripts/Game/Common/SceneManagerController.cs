@@ -119,6 +119,11 @@ namespace Game
             ctrl.AppVersionLabel = part("AppVersionLabel", true).AddComponent<UILabel>();
             ctrl.usernmameLabel = part("UsernameLabel", false).AddComponent<UILabel>();
             ctrl.logoutButton = part("LogoutButton", false).AddComponent<UIButton>();
+            //闪烁的星星
+            for (int i = 0; i < 3; i++)
+            {
+                part("Stars/Star" + i, true).AddComponent<Star>();
+            }
 
             var buttons = part("ButtonsContainer", false).AddComponent<ButtonsContainer>();
             buttons.RegisterOrLoginButton = part("ButtonsContainer/RegisterOrLoginButton", true).AddComponent<UIButton>();
@@ -181,6 +186,9 @@ namespace Game
             register.ArgeeLabel = part("LoginAndRegister/RegisterContainer/AgreeLabel", true).AddComponent<UILabel>();
             register.checkBox = part("LoginAndRegister/RegisterContainer/AgreeCheckBox", true).AddComponent<UIToggle>();
             register.registerButton = part("LoginAndRegister/RegisterContainer/RegisterButton", true).AddComponent<UIButton>();
+            //页签切换登录和注册容器
+            loginAndRegister.Tab1Toggle.gameObject.AddComponent<UIToggledObjects>().activate.Add(login.gameObject);
+            loginAndRegister.Tab2Toggle.gameObject.AddComponent<UIToggledObjects>().activate.Add(register.gameObject);
         }
         #endregion
 
@@ -210,7 +218,9 @@ namespace Game
             var roles = Child(adventureRoles, "Roles");
             for (int i = 1; i <= 5; i++)
             {
-                Child(roles, "roleBox" + i).transform.localPosition = new Vector3(-0.8f * i, 0f, 0f);
+                var box = Child(roles, "roleBox" + i);
+                box.transform.localPosition = new Vector3(-0.8f * i, 0f, 0f);
+                Child(box, "role").AddComponent<Animator>();
                 Child(adventureRoles, "balloons" + i).AddComponent<Animator>();
             }
             var camera = Child(world, "AdventureCamera").AddComponent<Camera>();

@@ -242,5 +242,11 @@ namespace Game
         {
             Timer.RemoveTimer("COfCTimer");
         }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            Dispose();
+        }
     }
 }
