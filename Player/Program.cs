@@ -150,7 +150,9 @@ namespace Player
             int hash = name.LastIndexOf('#'), n = 1;
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
             else n = 1;
-            return root == null ? null : ActiveBelow(root).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
+            var hit = root == null ? null : ActiveBelow(root).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
+            // Else a scene object with a collider, which UICamera on a scene camera also hits (the world map's islands).
+            return hit ?? UnityEngine.Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
         }
 
         // As NGUI's UICamera does on a tap: the OnClick message to the object.

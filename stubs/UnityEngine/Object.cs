@@ -145,7 +145,7 @@ namespace UnityEngine
                     foreach (var fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         // Unity serialises no C# delegates (UIEventListener.onClick, Action fields): a copy starts without them.
-                        if (fi.IsNotSerialized || typeof(Delegate).IsAssignableFrom(fi.FieldType) || unityRules && (fi.IsInitOnly || !(fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)))) continue;
+                        if (fi.IsNotSerialized || typeof(Delegate).IsAssignableFrom(fi.FieldType) || unityRules && (fi.IsInitOnly || !(fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)) || !UnitySerialized(fi.FieldType))) continue;
                         list.Add(fi);
                     }
                 }

@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            if (WWW.inFlight > 0) Thread.Sleep(1);
+            if (WWW.inFlight > 0) Thread.Sleep((int)(Time.unscaledDelta * 1000)); // a reply takes real time: frames keep the clock's pace
             Time.frameCount++;
             Time.unscaledDeltaTime = Time.unscaledDelta;
             Time.deltaTimeValue = Time.unscaledDelta * Time.timeScale;

@@ -12,14 +12,6 @@ namespace Game.Tests
     // Issue 5: the main screen after login: adventure, events and their results, the player bar, the heartbeat, the menu.
     public class AdventureTests : GameRun
     {
-        public AdventureTests()
-        {
-            // The adventure scene's statics outlive a test as they outlive a login in the game.
-            AdventureModel.SceneCtrl = null;
-            AdventureModel.World = null;
-            EventsModel.EventsDataQueue.Clear();
-        }
-
         bool Logged(string text)
         {
             lock (requests) return requests.Any(r => r.Contains(text));
@@ -51,7 +43,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Shows("reportLabel: [02C2FC]剑士[-]"), 20), "the scene, run each frame, pops fight reports");
 
             Click("AdventureCopyItemView_1");
-            Assert.True(WaitFor(() => PlayerModel.instance.PointId == 2) && Logged("[1],[1,1,2],[1,1,3,-1]"));
+            Assert.True(WaitFor(() => Count("/new 1010") == 2) && Logged("[1],[1,1,2],[1,1,3,-1]"), "the new point's adventure is shown");
             Click("AdventureCopyItemView_1");
             Click("AdventureCopyItemView_2");
             Assert.Equal(2, Count("/new 23005"));

@@ -48,6 +48,9 @@ namespace Game.Tests
                 .Select(f => f.GetValue(null)).OfType<IDictionary>().First();
             table.Clear();
             Global.It = null;
+            // The scenes' statics point into destroyed scenes; queued event results belong to the last run.
+            AdventureModel.SceneCtrl = null; AdventureModel.World = null; MiningModel.SceneCtrl = MiningModel.MeshSceneCtrl = null; MiningModel.World = null;
+            EventsModel.EventsDataQueue.Clear();
             foreach (var type in typeof(Global).Assembly.GetTypes())
             {
                 if (type.IsAbstract || type.IsGenericTypeDefinition || type.GetConstructor(Type.EmptyTypes) == null) continue;

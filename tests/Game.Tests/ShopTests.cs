@@ -30,6 +30,12 @@ namespace Game.Tests
             return Player.Program.FindActive(name) != null;
         }
 
+        // A reply file of the server stand-in, to push a changed copy of it.
+        static string Reply(int module)
+        {
+            return System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.Server.FindReplies(), module + ".json"));
+        }
+
         static void Shown(string text)
         {
             Assert.True(WaitFor(() => Shows(text)), "not shown: " + text + "\n" + ScreenText());
@@ -69,8 +75,7 @@ namespace Game.Tests
                 "CChargePrizeButton", "ContinueReCharge", "TenChance", "BoardButton", "GiftCodeButton" })
                 Assert.True(Open(entry), entry);
             Assert.False(Open("LiChengBeiButton") || Open("ShareButton"));
-            server.Push(1111, System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.Server.FindReplies(), "1111.json"))
-                .Replace("[false, false, false, false, false]", "[true, false, true, false, false]"));
+            server.Push(1111, Reply(1111).Replace("[false, false, false, false, false]", "[true, false, true, false, false]"));
             System.Func<string, bool> dot = entry => Player.Program.FindActive(entry).transform.Find("TipSprite").gameObject.activeSelf;
             Assert.True(WaitFor(() => dot("SignInButton") && dot("MonthVIPButton"), 60));
             Assert.False(dot("RechargePrizeButton") || dot("AChargePrizeButton"));
@@ -98,10 +103,10 @@ namespace Game.Tests
         public void NewPlayerRewardsReceiveTodaysDay()
         {
             Start();
-            Click("CatButton");
+            ClickWhenShown("CatButton");
             Shown("DayLabel: 第七天");
             Assert.True(Shows("DayButton0(disabled)") && Shows("DayButton2(disabled)") && !Shows("DayButton1(disabled)"));
-            server.Push(7870, "[7870, 2, true, " + System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.Server.FindReplies(), "7870.json")).Split("false, ")[1]);
+            server.Push(7870, Reply(7870).Replace("[7870, 1, false,", "[7870, 2, true,"));
             Click("DayButton0");
             Assert.False(Logged("/new 7871"));
             Click("DayButton1");
@@ -151,8 +156,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Logged("/new 6101 50,2")));
             Wait(2);
             Assert.Equal(1, Count("/new 7200"));
-            server.Push(7200, System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.Server.FindReplies(), "7200.json"))
-                .Replace("false, false, 0, \"每日", "true, false, 30, \"每日"));
+            server.Push(7200, Reply(7200).Replace("false, false, 0, \"每日", "true, false, 30, \"每日"));
             RechargeHandler.Answer(true);
             Shown("text: 血钻 x 500");
             Assert.True(Shows("DayLabel: 30") && Open("GetButton"), ScreenText());
@@ -172,6 +176,7 @@ namespace Game.Tests
             Click("sureBtn");
             Click("BuyButton");
             Shown("[RechargePanelView(Clone)]");
+            Wait(1);
             Click("backBtn");
             Assert.True(WaitFor(() => Count("/new 10016") == 2));
         }
@@ -268,7 +273,7 @@ namespace Game.Tests
         public void MoneyTreeShakesRollsTheGoldAndUpdatesEverySixSeconds()
         {
             Start();
-            Click("MoneyTreeButton");
+            ClickWhenShown("MoneyTreeButton");
             Shown("TipsLabel: 已连续摇钱2天，今日还剩3次机会");
             Assert.True(Shows("Message1: 恭喜小明摇到了12000金币") && Shows("NeedLabel: 需要20血钻"));
             Click("PlayButton");
@@ -287,7 +292,7 @@ namespace Game.Tests
         {
             server.Push(8250, "[8250, 3000, 20, 0, 2, []]");
             Start();
-            Click("MoneyTreeButton");
+            ClickWhenShown("MoneyTreeButton");
             Shown("TipsLabel: 已连续摇钱2天，今日还剩0次机会");
             Assert.False(Open("PlayButton"));
             Assert.True(WaitFor(() => Shows("今日还剩3次机会"), 10));

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Xml; 
 
@@ -174,6 +175,8 @@ namespace Game
             initClouds();
             initIslands();
             initCloudRanges();
+            foreach (Transform t in land.GetComponentsInChildren<Transform>(true).Concat(cloudRanges.GetComponentsInChildren<Transform>(true)).Where(c => c.name.Contains("_click_")))
+                UIEventListener.Get(t.gameObject).onClick = go => Click(go.name, Input.mousePosition);
         }
         public void Refresh()
         {

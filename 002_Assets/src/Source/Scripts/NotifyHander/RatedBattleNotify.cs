@@ -22,7 +22,7 @@ namespace Game
 
             Messenger.AddListener(NotifyTypes.CallRatedBattleRegisterPanel, () =>
             {
-                Messenger.Broadcast(NotifyTypes.CallRatedBattleRegisterPanelEcho, new JObject());
+                NetWork.Post(Modules.CallRatedBattleEntranceData, new JArray());
             });
 
             Messenger.AddListener<JObject>(NotifyTypes.CallRatedBattleRegisterPanelEcho, (obj) =>

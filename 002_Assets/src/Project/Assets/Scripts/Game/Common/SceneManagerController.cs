@@ -36,6 +36,7 @@ namespace Game
                     break;
                 case "Adventure":
                     BuildAdventure();
+                    BuildArea();
                     break;
                 case "MiningMesh":
                     BuildMiningMesh();
@@ -94,6 +95,17 @@ namespace Game
             sceneCtrl.RolesContainer = Child(scenery, "Roles");
             sceneCtrl.shadow = Child(scenery, "shadow");
             sceneCtrl.shadow.AddComponent<SpriteRenderer>();
+            //远景云带：两块首尾相接的图片，Scroller循环滚动
+            var strip = Child(scenery, "Clouds");
+            for (int i = 0; i < 2; i++)
+            {
+                var tile = Child(strip, "cloud" + i);
+                tile.transform.localScale = new Vector3(640f, 640f, 1f);
+                tile.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/login/cloud");
+            }
+            var scroller = strip.AddComponent<Scroller>();
+            scroller.step = new Vector3(1f, 0f, 0f);
+            scroller.offsetY = 300f;
 
             WireLoginView();
         }
@@ -225,6 +237,40 @@ namespace Game
             }
             var camera = Child(world, "AdventureCamera").AddComponent<Camera>();
             camera.gameObject.AddComponent<AdventureMain>().adventureRoles = adventureRoles;
+        }
+        #endregion
+
+        #region Area
+        //世界地图（与冒险同一场景）：AreaSceneController和AreaNotify按名字查找的物体。每个区域的岛屿island_区域_序号带点击体island_click_…；
+        //每个区域的迷雾牌cloudRange_区域：第0个子物体是金币牌（图标、金币TextMesh），第1个是说明牌（标题、说明TextMesh），点击体cloudRange_click_区域
+        void BuildArea()
+        {
+            var world = Root("AreaWorld");
+            var cameras = Child(world, "Cameras");
+            cameras.transform.localPosition = new Vector3(0f, 0f, -10f);
+            Child(cameras, "AreaCamera").AddComponent<Camera>().orthographicSize = Statics.resolution.y / 2f;
+            var area = Child(world, "area1");
+            Child(area, "yuns");
+            var lands = Child(area, "lands");
+            var ranges = Child(area, "cloudRanges");
+            for (int a = 1; a <= 3; a++)
+            {
+                for (int i = 1; i <= (a == 1 ? 4 : 2); i++)
+                {
+                    var island = Child(lands, "island_" + a + "_" + i);
+                    island.transform.localPosition = new Vector3(-300f + 120f * i, 300f - 250f * a, 0f);
+                    Child(island, "island_click_" + a + "_" + i).AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+                }
+                var range = Child(ranges, "cloudRange_" + a);
+                range.transform.localPosition = new Vector3(0f, 300f - 250f * a, 0f);
+                var gold = Child(range, "gold");
+                Child(gold, "icon").AddComponent<SpriteRenderer>();
+                Child(gold, "goldText").AddComponent<TextMesh>();
+                var info = Child(range, "info");
+                Child(info, "title").AddComponent<TextMesh>();
+                Child(info, "desc").AddComponent<TextMesh>();
+                Child(range, "cloudRange_click_" + a).AddComponent<BoxCollider>().size = new Vector3(200f, 100f, 1f);
+            }
         }
         #endregion
 

@@ -32,7 +32,7 @@ namespace Game
         protected override void InitLinks()
         {
             nameLbl = GetChildUILabel("name");
-            icon = GameObject.Find("icon");
+            icon = GetChild("icon");
             info1Lbl = GetChildUILabel("info1");
             info2Lbl = GetChildUILabel("info2");
             info3Lbl = GetChildUILabel("info3");
