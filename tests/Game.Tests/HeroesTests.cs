@@ -1,6 +1,5 @@
 using System.Linq;
 using Game;
-using Game.Food;
 using UnityEngine;
 using Xunit;
 
@@ -291,8 +290,10 @@ namespace Game.Tests
         public void DismissingOneHeroOrSeveralMarkedOnes()
         {
             LogIn();
+            server.Push(610001, "[610001, [[3, \"10003\", \"赵灵儿\", 5, 3, 7, 0, 5, 360, 1, 10, 0, 700, 2, \"女娲后人\", \"\", 0, 0, 0, 0, 0, 0, 0], []]]");
             Menu(null, "JieGuButton");
             Assert.True(Shows("NameLabel: 林月如") && Logged("/new 10001 M(4000)"));
+            Assert.True(WaitFor(() => Logged("/new 610001") && Shows("HuoBanZhanLiLabel: 360"), 10), "team heroes gain exp while producing and level up");
             Click("OrangeButton#1");
             Click("OKButton#1");
             Assert.True(WaitFor(() => !Shows("NameLabel: 林月如")) && Logged("/new 10006 M(4003) [4]"));

@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(640f, 300f, 0f), strip.GetChild(1).localPosition);
             float last = strip.localPosition.x;
             Wait(5);
-            Assert.InRange(strip.localPosition.x, -160f, -140f);
+            Assert.InRange(strip.localPosition.x - last, -151f, -149f);
             Assert.True(WaitFor(() => { bool back = strip.localPosition.x > last; last = strip.localPosition.x; return back; }, 30));
             Assert.InRange(last, -1f, 0f);
         }
