@@ -144,7 +144,6 @@ namespace Game.Tests
         public void MilestonesListTheirProgressAndAFinishedOneTakesItsReward()
         {
             LogIn();
-            server.Push(7310, "[7310, true, true, true]");
             Click("jingcaihuodongBtn");
             Click("LiChengBeiButton");
             See("[AdventureInmilestonePanelView(Clone)]", "titleLabel: 冒险到达第10层", "proLabel: 5/10", "proLabel: 8/20");

@@ -72,9 +72,9 @@ namespace Game.Tests
             Hub();
             Assert.True(Logged("/new 7310"));
             foreach (var entry in new[] { "SignInButton", "RechargePrizeButton", "MonthVIPButton", "AChargePrizeButton", "DChargePrizeButton",
-                "CChargePrizeButton", "ContinueReCharge", "TenChance", "BoardButton", "GiftCodeButton" })
+                "CChargePrizeButton", "ContinueReCharge", "TenChance", "BoardButton", "GiftCodeButton", "LiChengBeiButton" })
                 Assert.True(Open(entry), entry);
-            Assert.False(Open("LiChengBeiButton") || Open("ShareButton"));
+            Assert.False(Open("ShareButton"));
             server.Push(1111, Reply(1111).Replace("[false, false, false, false, false]", "[true, false, true, false, false]"));
             System.Func<string, bool> dot = entry => Player.Program.FindActive(entry).transform.Find("TipSprite").gameObject.activeSelf;
             Assert.True(WaitFor(() => dot("SignInButton") && dot("MonthVIPButton"), 60));
