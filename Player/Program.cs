@@ -14,7 +14,8 @@ namespace Player
     public static class Program
     {
         const string Usage = "usage: Player [--center URL] [--channel PC|Android|IOS] [--prefs FILE] [--settle SECONDS] [--quiet]\n"
-            + "commands on standard input: click NAME[#N] | type NAME[#N] TEXT | drag NAME[#N] DX DY [HOLD] | press NAME[#N] [SECONDS] | swipe NAME[#N] left|right|up|down | wait SECONDS | show | quit";
+            + "commands on standard input: click NAME[#N] | type NAME[#N] TEXT | drag NAME[#N] DX DY [HOLD] | press NAME[#N] [SECONDS] | swipe NAME[#N] left|right|up|down | wait SECONDS | show | quit\n"
+            + "(NAME may be X,Y: a tap or press on the scene at that screen point, from the bottom left of 640x960)";
 
         static float settle = 1f;
 
@@ -155,22 +156,51 @@ namespace Player
             return hit ?? UnityEngine.Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
         }
 
-        // As NGUI's UICamera does on a tap: the OnClick message to the object.
+        // As NGUI's UICamera does on a tap: the OnClick message to the object. A scene object (found by its collider) is also
+        // tapped where a camera shows it, and X,Y taps the scene at that screen point, as FingerGestures reports a tap (the mine).
         public static void Click(string name)
         {
             var go = FindActive(name);
-            if (go == null) Console.WriteLine("(no active " + name + ")");
-            else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Vector2 point;
+            if (go == null && TryPoint(name, out point)) Tap(point, 0f);
+            else if (go == null) Console.WriteLine("(no active " + name + ")");
+            else
+            {
+                go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                var seen = UIRoot() == null || go.transform.IsChildOf(UIRoot()) ? null : UnityEngine.Object.FindObjectsOfType<Camera>()
+                    .Select(c => c.WorldToScreenPoint(go.transform.position)).Where(s => s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height);
+                if (seen != null && seen.Any()) Tap(seen.First(), 0f);
+            }
         }
 
-        // Typing into an input sets its text; into a popup list, picks that item.
+        static bool TryPoint(string text, out Vector2 point)
+        {
+            var xy = text.Split(',');
+            float x = 0, y = 0;
+            bool ok = xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+            point = new Vector2(x, y);
+            return ok;
+        }
+
+        // A finger down at a screen point and up there after SECONDS; held long enough, FingerGestures' long press comes first.
+        static void Tap(Vector2 point, float seconds)
+        {
+            FingerGestures.Send("OnFingerDown", point);
+            if (seconds > 0) Run(seconds);
+            if (seconds >= FingerGestures.LongPressDuration) FingerGestures.Send("OnLongPress", point);
+            FingerGestures.Send("OnFingerUp", point);
+        }
+
+        // Typing into an input sets its text; into a popup list, picks that item; into a web view, is its page's message (path?key=value).
         public static void TypeInto(string name, string text)
         {
             var go = FindActive(name);
             var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
             var popup = go == null ? null : go.GetComponents<UIPopupList>().FirstOrDefault();
+            var web = go == null ? null : go.GetComponents<WebViewHandler>().FirstOrDefault();
             if (input != null) input.value = text;
             else if (popup != null) popup.value = text;
+            else if (web != null) web.ReceiveMessage(text);
             else Console.WriteLine("(no active input " + name + ")");
         }
 
@@ -192,6 +222,8 @@ namespace Player
         public static void Press(string name, float seconds)
         {
             var go = FindActive(name);
+            Vector2 point;
+            if (go == null && TryPoint(name, out point)) { Tap(point, seconds); return; }
             if (go == null) { Console.WriteLine("(no active " + name + ")"); return; }
             go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             Run(seconds);

@@ -1,4 +1,5 @@
 // Stand-in for the FingerGestures asset: the gesture and finger events its recognizers send as messages (OnDrag, OnSwipe, OnLongPress, OnFingerDown/Up).
+using System.Linq;
 using UnityEngine;
 
 public enum GestureRecognitionState { Ready, Started, InProgress, Failed, Ended }
@@ -10,6 +11,17 @@ public partial class FingerGestures
         public Vector2 StartPosition;
         public Vector2 Position;
         public float DistanceFromStart { get { return Vector2.Distance(StartPosition, Position); } }
+    }
+
+    public const float LongPressDuration = 1f;
+
+    // A finger resting at a screen point, as the detectors report it to the scene's scripts: OnFingerDown, OnFingerUp, OnLongPress.
+    public static void Send(string message, Vector2 position)
+    {
+        object e = message == "OnLongPress" ? new LongPressGesture { Position = position, State = GestureRecognitionState.Ended }
+            : (object)new FingerEvent { Position = position, Finger = new Finger { StartPosition = position, Position = position } };
+        foreach (var go in Object.FindObjectsOfType<MonoBehaviour>().Select(b => b.gameObject).Distinct().ToArray())
+            if (go.activeInHierarchy) go.SendMessage(message, e, SendMessageOptions.DontRequireReceiver);
     }
 }
 

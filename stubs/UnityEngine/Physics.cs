@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (UnityEngine): Rigidbody integration on each fixed step, layer collision matrix; colliders are plain holders.
+// Stand-in for Unity's physics (UnityEngine): Rigidbody integration on each fixed step, layer collision matrix, rays onto colliders' bounds.
 using System;
 using System.Collections.Generic;
 
@@ -100,7 +100,30 @@ namespace UnityEngine
             else { ignoreMatrix[layer1] &= ~(1u << layer2); ignoreMatrix[layer2] &= ~(1u << layer1); }
         }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (ignoreMatrix[layer1] & (1u << layer2)) != 0; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        // The nearest enabled collider of an active object that the ray enters (by its bounds), past the Ignore Raycast layer (2) as the default mask.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            float best = float.PositiveInfinity;
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || c.gameObject.layer == 2) continue;
+                Bounds b = c.bounds;
+                float near = float.NegativeInfinity, far = float.PositiveInfinity;
+                for (int a = 0; a < 3; a++)
+                {
+                    float o = ray.origin[a], d = ray.direction[a];
+                    if (Math.Abs(d) < 1e-9f) { if (o < b.min[a] || o > b.max[a]) far = -1; continue; }
+                    float t1 = (b.min[a] - o) / d, t2 = (b.max[a] - o) / d;
+                    near = Math.Max(near, Math.Min(t1, t2));
+                    far = Math.Min(far, Math.Max(t1, t2));
+                }
+                if (near > far || near < 0 || near >= best) continue;
+                best = near;
+                hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(near), normal = -ray.direction, distance = near };
+            }
+            return hitInfo.collider != null;
+        }
     }
 
     public struct RaycastHit

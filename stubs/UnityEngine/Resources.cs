@@ -12,6 +12,7 @@
 //                          Transform or the component of the field's type on it (added if absent)
 //   field=[@a, @b]         a List<T> or T[] of such values
 //   field=12 | 1.5 | true | "text with \" and \\" | Word   numbers, booleans, strings, enum names
+//   field=(x, y, z)        a Vector3 (a Transform's localPosition, a BoxCollider's size)
 // Settings are applied once the whole hierarchy exists; nothing runs until it is instantiated into the scene.
 // An unknown type, field or path or a malformed line throws with the file name and line number.
 using System;
@@ -298,6 +299,11 @@ namespace UnityEngine
                 return arr;
             }
             if (text.StartsWith("@")) return Reference(text.Substring(1).Trim(), type);
+            if (text.StartsWith("(") && type == typeof(Vector3))
+            {
+                var n = Split(text.Substring(1, text.Length - 2)).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new float[3]).ToArray();
+                return new Vector3(n[0], n[1], n[2]);
+            }
             var s = text;
             if (text.StartsWith("\""))
             {

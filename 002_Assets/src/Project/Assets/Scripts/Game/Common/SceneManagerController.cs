@@ -69,18 +69,6 @@ namespace Game
             return go;
         }
 
-        //场景脚本所在文件可能尚未编入，按类名挂载
-        static Component AddScript(GameObject go, string typeName)
-        {
-            var type = typeof(SceneManagerController).Assembly.GetType(typeName);
-            if (type == null)
-            {
-                Debug.LogWarning("Scene script " + typeName + " is not in the build");
-                return null;
-            }
-            return go.AddComponent(type);
-        }
-
         #region login
         void BuildLogin()
         {
@@ -275,20 +263,33 @@ namespace Game
         #endregion
 
         #region MiningMesh
-        //挖矿场景：MiningMeshSceneController按名字查找的物体，主摄像机上挂MiningMeshMain（Start时打开挖矿界面）
+        //挖矿场景：MiningMeshSceneController按名字查找的物体。矿区World（地砖、地面、主摄像机挂MiningMeshMain，Start时打开挖矿界面）
+        //和总览地图Map（地图地砖、地图摄像机挂MiningMeshMapMain）；MiningRange/MiningMapRange的碰撞盒是摄像机的移动范围（不受射线检测）
         void BuildMiningMesh()
         {
             var world = Root("MiningMeshWorld");
-            foreach (var name in new[] { "World", "Map", "WorldTiles", "MapTiles", "MiningRange", "MiningMapRange", "mining_top_bg", "landlines" })
+            var tiles = Child(world, "World");
+            var map = Child(world, "Map");
+            foreach (var name in new[] { "mining_top_bg", "landlines", "WorldTiles" })
             {
-                Child(world, name);
+                Child(tiles, name);
             }
-            var mapCamera = Child(world, "MiningMapCamera").AddComponent<Camera>();
-            mapCamera.orthographic = true;
-            var mainCamera = Child(world, "MiningMainCamera").AddComponent<Camera>();
-            mainCamera.orthographic = true;
-            mainCamera.orthographicSize = Statics.resolution.y / 2f;
-            AddScript(mainCamera.gameObject, "MiningMeshMain");
+            Child(map, "MapTiles");
+            MiningCamera(tiles, "MiningRange", "MiningMainCamera").AddComponent<MiningMeshMain>().moveArea = tiles.transform.Find("MiningRange").GetComponent<BoxCollider>();
+            MiningCamera(map, "MiningMapRange", "MiningMapCamera").AddComponent<MiningMeshMapMain>().moveArea = map.transform.Find("MiningMapRange").GetComponent<BoxCollider>();
+        }
+
+        //每张图一个碰撞盒范围（Ignore Raycast层）和一台正交摄像机（每单位100像素）
+        static GameObject MiningCamera(GameObject parent, string range, string name)
+        {
+            var box = Child(parent, range);
+            box.layer = 2;
+            box.AddComponent<BoxCollider>();
+            var camera = Child(parent, name).AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = Statics.resolution.y / 200f;
+            camera.transform.localPosition = new Vector3(0f, 0f, -5f);
+            return camera.gameObject;
         }
         #endregion
     }

@@ -76,6 +76,11 @@ namespace Game
                 if (now >= entry.endTime)
                 {
                     timers.Remove(pair.Key);
+                    //最后一次回调剩余0秒，再回调结束
+                    if (entry.onTick != null)
+                    {
+                        entry.onTick(new TimerArgs { Second = 0 });
+                    }
                     if (entry.onEnd != null)
                     {
                         entry.onEnd(new TimerArgs { Second = 0 });
