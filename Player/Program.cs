@@ -267,6 +267,8 @@ namespace Player
                         text.AppendLine("  " + go.name + " = \"" + input.value + "\"");
                     foreach (var popup in go.GetComponents<UIPopupList>())
                         text.AppendLine("  " + go.name + " = \"" + popup.value + "\"");
+                    if (go.GetComponents<WebViewHandler>().Any())
+                        text.AppendLine("  " + go.name + " (web view: type its page's messages)");
                     var toggle = go.GetComponents<UIToggle>().FirstOrDefault();
                     var button = go.GetComponents<UIButton>().FirstOrDefault();
                     if (toggle != null) buttons.Add(go.name + (toggle.value ? "[x]" : "[ ]"));

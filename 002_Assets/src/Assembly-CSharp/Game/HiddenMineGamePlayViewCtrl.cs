@@ -38,6 +38,7 @@ namespace Game
 						if( !string.IsNullOrEmpty(message.args["seconds"]) ){
 							MiningModel.HiddenMineSecond = float.Parse(message.args["seconds"].ToString());
 							MiningModel.HiddenMineTimes --;
+							Messenger.AddListener<Newtonsoft.Json.Linq.JObject>( NotifyTypes.CallHiddenMineGamePanelEcho , noticeHandler );
 							NetWork.Post( Modules.HiddenMineGameOver,new Newtonsoft.Json.Linq.JArray{ MiningModel.HiddenMineId, (long)(MiningModel.HiddenMineSecond*1000) });
 						}
 						if( webview != null ){

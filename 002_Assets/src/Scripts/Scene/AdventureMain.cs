@@ -12,6 +12,8 @@ namespace Game
         void Awake()
         {
             AdventureModel.AdventureRoles = adventureRoles;
+            //如MiningMeshMain：进入场景时关闭上一个场景的界面（挖矿界面等），只留玩家状态栏
+            Global.It.WindowMgr.CloseAllWindowExcept("PlayerStateCtrl");
         }
 
         //当前世界、区域、格子来自玩家状态数据：状态栏打开后再请求
