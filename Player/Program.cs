@@ -50,7 +50,7 @@ namespace Player
                 if (dir != null) Resources.searchPaths.Add(dir);
             }
             Screen.SetResolution(640, 960, true);
-            if (center != null) Singleton<ConfigMapping>.It.userCenter = center.TrimEnd('/');
+            if (center != null) Singleton<ConfigMapping>.It.userCenter = Singleton<ConfigMapping>.It.gmCenter = center.TrimEnd('/');
             // The build's channel (Config.xml <channel>): on Android/IOS the recharge panel and payments go through the game server.
             if (channel != null) Singleton<ConfigMapping>.It.currentChannnelType = (ConfigMapping.ChannnelTye)Enum.Parse(typeof(ConfigMapping.ChannnelTye), channel, true);
 

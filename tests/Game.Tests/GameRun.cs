@@ -25,7 +25,7 @@ namespace Game.Tests
             if (!Resources.searchPaths.Contains(res)) Resources.searchPaths.Add(res);
             server = new GameServer.Server(0, null) { Log = line => { lock (requests) requests.Add(line); } };
             server.Start();
-            Singleton<ConfigMapping>.It.userCenter = server.Address;
+            Singleton<ConfigMapping>.It.userCenter = Singleton<ConfigMapping>.It.gmCenter = server.Address;
             UnityEngine.Screen.SetResolution(640, 960, true);
             if (start)
             {

@@ -27,6 +27,7 @@ namespace Game
         }
 
         public string userCenter;
+        public string gmCenter;
         public ChannnelTye currentChannnelType;
         public string dataLanguagePath = string.Empty;
 
@@ -39,6 +40,7 @@ namespace Game
         {
             XmlElement root = doc.DocumentElement;
             userCenter = root.SelectSingleNode("userCenter").InnerText.Trim();
+            gmCenter = root.SelectSingleNode("gmCenter").InnerText.Trim();
             currentChannnelType = (ChannnelTye)Enum.Parse(typeof(ChannnelTye), root.SelectSingleNode("channel").InnerText.Trim());
             dataLanguagePath = root.SelectSingleNode("dataLanguagePath").InnerText.Trim();
         }

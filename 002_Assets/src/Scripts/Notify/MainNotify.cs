@@ -264,7 +264,7 @@ namespace Game
             {
                 if (step != 0 || string.IsNullOrEmpty(PlayerPrefs.GetString("SendAdvParamsStep")))
                 {
-                    var url = "http://gm.example/gm/clientIdfa.pf";
+                    var url = Singleton<ConfigMapping>.It.gmCenter + "/gm/clientIdfa.pf";
                     var postData = new JObject
                     {
                         {"ip", Statics.GetIP()},
