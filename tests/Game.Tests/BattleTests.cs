@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 12: the battle replay, the arena (rated battle, TianTi and its store), leaderboards, fight words and the PK winner.
+    // Issue 12: the battle replay, the arena (rated battle, TianTi and its store), leaderboards and fight words; the PK winner
+    // after a friend fight is FriendsTests.PKButtonFightsTheFriendAndTheWinnerLeavesWords.
     public class BattleTests : GameRun
     {
         // A reply file's answer without its comment lines.
@@ -310,20 +311,6 @@ namespace Game.Tests
             Click("Button");
             Posted("7901 \"放马过来\"");
             See("CurrentLabel: 放马过来", "Label: 编辑");
-        }
-
-        [Fact]
-        public void FriendFightWonLetsTheWinnerLeaveWords()
-        {
-            LogIn();
-            Click("haoyouBtn");
-            Click("DetailButton");
-            Assert.True(Opened("Button", 60));
-            Click("Button");
-            See("PKWinnerCtrl", "1: 承让了", "DescLabel: 金币 x 100");
-            Click("1");
-            Posted("5216 501,1,\"2001\"");
-            Assert.True(WaitFor(() => !Shows("PKWinnerCtrl")));
         }
     }
 }
