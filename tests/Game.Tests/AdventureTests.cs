@@ -12,25 +12,10 @@ namespace Game.Tests
     // Issue 5: the main screen after login: adventure, events and their results, the player bar, the heartbeat, the menu.
     public class AdventureTests : GameRun
     {
-        bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
-
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
         void Enter()
         {
             LogIn();
             Assert.True(WaitFor(() => Shows("pageLabel: 1/2") && Shows("UserNameLabel: tester")));
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
         }
 
         [Fact]

@@ -9,25 +9,10 @@ namespace Game.Tests
     // Issue 10: friends (list, gifts, add, notices, settings), player info, the friend fight, mail, invitations and the quiz.
     public class FriendsTests : GameRun
     {
-        bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
-
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
         // Game time runs ahead of the clock: give the server's replies room on a busy machine.
         static new bool WaitFor(System.Func<bool> done, float seconds = 30)
         {
             return GameRun.WaitFor(done, seconds);
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
         }
 
         static int Active(string name)

@@ -121,6 +121,22 @@ namespace Game.Tests
             Player.Program.TypeInto(name, text);
         }
 
+        // The server's log: whether a line names that text, and how many do.
+        protected bool Logged(string text)
+        {
+            lock (requests) return requests.Any(r => r.Contains(text));
+        }
+
+        protected int Count(string text)
+        {
+            lock (requests) return requests.Count(r => r.Contains(text));
+        }
+
+        protected static bool Open(string name)
+        {
+            return Player.Program.FindActive(name) != null;
+        }
+
         protected static string ScreenText()
         {
             return Player.Program.Show();

@@ -11,21 +11,6 @@ namespace Game.Tests
         // 4000.json: heroes 1-3 in the team (sites 0-2), 4-6 in reserve; PlayerInfo allows 5 in the team.
         const string Heartbeat = "[1111, [[1, 10], [2, {0}], [3, 5], [4, 1000], [5, 50], [6, 3]], 1200, 3, 5, 1, 1, 1, true, false, 0, false, false, [false], 0, false, null, null, false, false, 0, false]";
 
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
-        bool Logged(string text)
-        {
-            return Count(text) > 0;
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
-        }
-
         void Menu(string tab, string button)
         {
             Click("caidanBtn");

@@ -7,21 +7,6 @@ namespace Game.Tests
     // Issue 8: weapons, artifacts, inventory, experience pool, handbook, exchange and badges, opened from the main screen and its menu.
     public class ItemsTests : GameRun
     {
-        bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
-
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
-        }
-
         void Menu(string tab, string button)
         {
             LogIn();

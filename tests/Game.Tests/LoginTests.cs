@@ -19,11 +19,6 @@ namespace Game.Tests
         {
             return GameRun.WaitFor(done, seconds);
         }
-
-        protected bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
     }
 
     public class LoginTests : LoginRun

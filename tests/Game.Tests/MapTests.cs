@@ -11,7 +11,7 @@ namespace Game.Tests
     // Issue 6: the world map scene, the tutorial guide, the adventure milestones, the battle background and the login strip.
     public class MapTests : GameRun
     {
-        int Count(string text)
+        new int Count(string text)
         {
             lock (requests) return requests.Count(r => r.StartsWith(text));
         }

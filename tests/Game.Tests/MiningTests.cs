@@ -11,24 +11,9 @@ namespace Game.Tests
         // granite, iron in stone, soil, hard stone, groundwater from left to right; the event lies under the soil.
         const string Granite = "160,420", Soil = "320,420", HardStone = "400,420", Water = "480,420", EventTile = "320,340";
 
-        bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
-
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
         static new bool WaitFor(System.Func<bool> done, float seconds = 30)
         {
             return GameRun.WaitFor(done, seconds);
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
         }
 
         // From the main screen's mining button into scene "MiningMesh", its HUD and tiles loaded.

@@ -9,25 +9,10 @@ namespace Game.Tests
     // of commerce, sign-in, the new-player rewards, the announcement board and the resource info.
     public class ShopTests : GameRun
     {
-        bool Logged(string text)
-        {
-            lock (requests) return requests.Any(r => r.Contains(text));
-        }
-
-        int Count(string text)
-        {
-            lock (requests) return requests.Count(r => r.Contains(text));
-        }
-
         // Game time runs ahead of the clock: give the server's replies room on a busy machine.
         static new bool WaitFor(System.Func<bool> done, float seconds = 30)
         {
             return GameRun.WaitFor(done, seconds);
-        }
-
-        static bool Open(string name)
-        {
-            return Player.Program.FindActive(name) != null;
         }
 
         // A reply file of the server stand-in, to push a changed copy of it.

@@ -9,17 +9,12 @@ namespace Game.Tests
     // Issue 3: the program's start, the common windows and the network path to the server stand-in.
     public class StartTests : GameRun
     {
-        int Requests(string what)
-        {
-            lock (requests) return requests.Count(r => r.Contains(what));
-        }
-
         [Fact]
         public void StartOpensTheLoginViewWithItsLabels()
         {
             Assert.True(Shows("[LoginView(Clone)] LoginViewCtrl"));
             Assert.True(Shows("VersionLabel: "));
-            Assert.Equal(1, Requests("gameclient"));
+            Assert.Equal(1, Count("gameclient"));
         }
 
         [Fact]
@@ -31,7 +26,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Shows("服务器维护")));
 
             Click("OK");
-            Assert.True(WaitFor(() => Requests("gameclient") == 2), "OK runs Relogin: the login scene starts again");
+            Assert.True(WaitFor(() => Count("gameclient") == 2), "OK runs Relogin: the login scene starts again");
             Assert.False(Shows("服务器维护"));
         }
 
@@ -70,7 +65,7 @@ namespace Game.Tests
             NetWork.Post(Modules.GetMenuOpenInfo, new JArray("a", 2));
             Assert.True(WaitFor(() => echo != null));
             Assert.Equal(Modules.GetMenuOpenInfo.module, (int)echo["moduleId"]);
-            Assert.Equal(1, Requests("/new 1010 " + (gzip ? "gzip " : "") + "\"a\",2"));
+            Assert.Equal(1, Count("/new 1010 " + (gzip ? "gzip " : "") + "\"a\",2"));
         }
 
         [Fact]
