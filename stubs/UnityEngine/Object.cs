@@ -43,7 +43,7 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
-            PlayerLoop.ScheduleDestroy(obj, Time.time + Math.Max(0f, t));
+            PlayerLoop.ScheduleDestroy(obj, Time.timeD + Math.Max(0f, t)); // the frame's own clock: a float Time.time can round past it and put off the destroy a frame
         }
         public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)

@@ -214,6 +214,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BothLoginHeartbeatsOpenOneOfferAndOneMarquee()
+        {
+            for (int i = 0; i < 2; i++)
+                server.Push(1111, "[1111, [[4, 1000]], 1200, 3, 5, 1, 1, 1, false, false, 0, false, false, [false], -1, false, [\"欢迎来到冒险世界\"], [0, 30, 600], true, false, -1, false]");
+            Enter();
+            Assert.True(WaitFor(() => Count("/new 1111") == 2 && Shows("MarqueeLabel: 欢迎来到冒险世界") && Shows("DoubleCtrl")));
+            Wait(1);
+            Assert.Single(Global.It.WindowMgr.Get<MarqueeCtrl>());
+            Assert.Single(Global.It.WindowMgr.Get<DoubleCtrl>());
+        }
+
+        [Fact]
         public void RandomDoubleShowsTheBadgesUntilItsTimeRunsOut()
         {
             server.Push(5631, "[5631, 2, 1.5, 3000]");

@@ -144,7 +144,7 @@ namespace Game.Tests
             Tap("manageBtn", "FamilyMembersManagePanelCtrl");
             Tap("setSeatBtn", "memberNumLabel: 副族长: 1 / 2");
             Click("toolBtn2");
-            Assert.True(Shows("buttons: toolBtn1, toolBtn1, toolBtn2,"));
+            Assert.True(Shows("buttons: toolBtn1, toolBtn1, toolBtn2,") && Shows("memberNumLabel: 副族长: 2 / 2"));
             Tap("toolBtn2", "副族长最多只能任命2名");
             Assert.True(Shows("buttons: toolBtn1, toolBtn1, toolBtn2,"));
             Tap("sureBtn", "确定任命沙漠之狼、北风为副族长吗？");

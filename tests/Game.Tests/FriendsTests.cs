@@ -72,6 +72,7 @@ namespace Game.Tests
             Click("1");
             Assert.True(WaitFor(() => Logged("/new 5216 501,1,\"2001\"") && !Open("PKWinnerView(Clone)")));
             Assert.True(Shows("FriendCountLabel: 2"));
+            Assert.Equal(1, Active("DetailButton"));
         }
 
         [Fact]
@@ -167,7 +168,7 @@ namespace Game.Tests
             Assert.True(Shows("确定要删除好友逍遥子吗？"));
             Click("OKButton");
             Assert.True(WaitFor(() => Logged("/new 5204 \"2001\"") && !Shows("NameLabel: 逍遥子")));
-            Assert.True(Shows("NameLabel: 沙漠之狼"));
+            Assert.True(Shows("NameLabel: 沙漠之狼") && !Shows("JingJiLabel: r1r2"));
         }
 
         [Fact]

@@ -44,6 +44,7 @@ namespace Game.Tests
         static void ResetStatics()
         {
             PlayerLoop.Reset();
+            UnityEngine.Random.seed = 1; // the same draws each run: the login scene's walking roles, the scenes' events
             var table = typeof(Messenger).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
                 .Select(f => f.GetValue(null)).OfType<IDictionary>().First();
             table.Clear();

@@ -114,6 +114,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ListsOpenedOverTheMembersListAnswerOnlyTheirOwnRows()
+        {
+            LogIn();
+            Menu(null, "YiLanButton");
+            Click("EditButton");
+            Click("UpButton");
+            Click("OrangeButton#1");
+            Assert.True(WaitFor(() => Logged("/new 10003")));
+            Assert.False(Open("MemberAwakeConfirmView(Clone)"));
+            Click("BackButton");
+            Click("Button");
+            Click("OrangeButton#1");
+            Assert.False(Open("MemberAwakeConfirmView(Clone)"));
+        }
+
+        [Fact]
         public void MemberDetailShowsItsOrangeButtonByTheWindowItCameFrom()
         {
             LogIn();

@@ -93,12 +93,14 @@ namespace Game.Tests
             Assert.True(Shows("PowerRaiseLabel: 战力加成：5%"));
             Click("RaiseButton");
             Assert.True(Logged("/new 7813 301") && Shows("LevelLabel: Lv 3 → [00FF00]Lv 4[-]") && Shows("FYLabel: +20 → [00FF00]+24[-]"));
+            server.Push(7813, "[7813, 301, \"轩辕剑\", \"8001\", 4, 3800, 1400, false, true, [[36, 12, 24, 6, 0.06], [42, 14, 28, 7, 0.07]]]");
             Click("RaiseButton");
             Assert.True(Logged("/new 7814 301") && WaitFor(() => Count("/new 7813") == 2));
             Assert.Single(Global.It.WindowMgr.Get<UpgradeArtifactCtrl>());
             Click("BackButton");
+            Assert.True(Shows("LevelLabel: Lv4") && Shows("XGLabel: +36"), "the hero list shows the upgrade");
             Click("Artifact0#1");
-            Assert.True(Shows("PowerRaiseLabel: 战力加成：5%"), "the upgraded artifact keeps its quality");
+            Assert.True(Shows("PowerRaiseLabel: 战力加成：6%"), "the upgraded artifact keeps its quality");
             Click("ChangeButton");
             Assert.True(Logged("/new 100051") && Count("/new 100051") == 3 && Shows("UnArmedArtifactListCtrl"));
         }
@@ -183,6 +185,13 @@ namespace Game.Tests
             Assert.True(Logged("/new 5003") && !Shows("古董花瓶") && Shows("NameLabel: 小药水"));
             Click("SellAllButton");
             Assert.True(Shows("没有可出售的物品") && Count("/new 5003") == 1);
+
+            server.Push(5000, "[5000, 2, [[4001, \"1003\", \"纪念章\", \"留作纪念\", 1, false, false, 0, 1, false]]]");
+            Player.Program.TypeInto("CategoryPopup", "wajuedaoju");
+            Assert.True(WaitFor(() => Shows("NameLabel: 纪念章")));
+            Player.Program.TypeInto("CategoryPopup", "quanbu");
+            Assert.True(WaitFor(() => Shows("NameLabel: 古董花瓶")));
+            Assert.All(UnityEngine.Object.FindObjectsOfType<ItemContainer>(), row => Assert.True(row.transform.Find("Button").gameObject.activeSelf, row.propData.sName));
         }
 
         [Fact]

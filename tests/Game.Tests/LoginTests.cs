@@ -291,12 +291,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedLoginRefusedShowsTheMessageAndTheButtons()
+        public void ASavedLoginRefusedAfterTheNoticeShowsTheMessageAndTheButtons()
         {
+            Notice();
             SavedLogin("saved3", "changed");
             StartGame();
+            ClickWhenShown("BoardButton");
             Assert.True(WaitFor(() => Shows("账号或密码错误") && Shows("RegisterOrLoginButton")));
             Assert.False(Shows("PlayButton"));
+            Assert.False(Open("Mask"), "the closed board leaves no mask to tap");
         }
 
         [Fact]

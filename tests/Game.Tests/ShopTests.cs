@@ -303,6 +303,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MallRowsFollowTheGoodsAfterEachBuy()
+        {
+            foreach (int n in new[] { 2, 4, 3 })
+                server.Push(6000, "[6000, [" + string.Join(",", Enumerable.Range(1, n).Select(i => "[" + i + ", 0, \"货" + i + "\", \"1001\", 0, 10, 0, false, -1, 0, 0, \"\"]")) + "]]");
+            Menu("ShangChengButton");
+            Shown("nameLabel: 货2");
+            Click("buyBtn_1");
+            Click("OKButton");
+            Shown("nameLabel: 货4");
+            Click("buyBtn_3");
+            Shown("EndLabel: 99");
+            Click("OKButton");
+            Assert.True(WaitFor(() => Logged("/new 6001 4,1") && !Shows("nameLabel: 货4") && !Open("MallItemView_3")));
+        }
+
+        [Fact]
         public void ChamberOfCommerceCompletesReceivesAndRefreshesAfterItsCost()
         {
             Menu("ShangHuiButton");

@@ -61,6 +61,7 @@ public class WeaponMembersCtrl : Game.CtrlBase<Game.WeaponMembersModel, WeaponMe
 
     void OnHeroButtonClick(Game.MemberContainer heroCom)
     {
+        if (!heroCom.transform.IsChildOf(transform)) return;
         selectedMember = heroCom;
 
         Game.HeroModule heroModule = heroCom.heroData;

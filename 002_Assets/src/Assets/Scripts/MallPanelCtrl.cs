@@ -100,6 +100,7 @@ namespace Game
             for (int i = 0; i < listData.Count; i++)
             {
                 data = (JArray)listData[i];
+                flag = true;
                 view = GameObject.Find("MallItemView_" + i);
                 if (view == null)
                 {
@@ -166,6 +167,11 @@ namespace Game
                 }
 
                 y -= 150f;
+            }
+
+            for (int i = listData.Count; (view = GameObject.Find("MallItemView_" + i)) != null; i++)
+            {
+                Destroy(view);
             }
 
             if (flag)

@@ -50,6 +50,7 @@ namespace Game
 
         private void OnHeroButtonClick(MemberContainer heroCom)
         {
+            if (!heroCom.transform.IsChildOf(transform)) return;
             model.selectedHero = heroCom;
             Action callback = () => model.selectedHero.RefreshAwakeView();
             Messenger.Broadcast<HeroModule, Action>(NotifyTypes.OpenMembersAwakeConfirmWindow, heroCom.heroData, callback);

@@ -119,6 +119,8 @@ namespace Game
                 if (getViceLeaderList().Count < maxNum)
                 {
                     list[index].SeatType = FamilySeatType.ViceLeader;
+                    currentNum = getViceLeaderList().Count;
+                    RefreshView();
                     return true;
                 }
                 else
@@ -129,6 +131,8 @@ namespace Game
             else
             {
                 list[index].SeatType = FamilySeatType.Member;
+                currentNum = getViceLeaderList().Count;
+                RefreshView();
             }
             return false;
         }

@@ -44,6 +44,7 @@ namespace Game
 
         private void OnHeroButtonClick(MemberContainer heroCom)
         {
+            if (!heroCom.transform.IsChildOf(transform)) return;
             HeroModule hero = heroCom.heroData;
             selectedHero = heroCom;
             Messenger.Broadcast<HeroModule>(NotifyTypes.OpenExpImpConfirmWindow, hero);

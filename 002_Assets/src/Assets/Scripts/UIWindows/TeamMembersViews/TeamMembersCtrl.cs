@@ -55,6 +55,7 @@ public class TeamMembersCtrl : CtrlBase<TeamMembersModel, TeamMembersCtrl>, ICtr
 
     private void OnHeroButtonClick(MemberContainer heroCom)
     {
+        if (!heroCom.transform.IsChildOf(transform)) return;
         HeroModule hero = heroCom.heroData;
         model.selectedHero = heroCom;
         System.Action roleChangeCallback = RefreshSelectedRoleView;

@@ -39,6 +39,7 @@ namespace Game
             switch (type)
             {
                 case Type.Board:
+                    LoginViewCtrl.loginViewCtrl.HideMask();
                     LoginModel model = LoginViewCtrl.loginViewCtrl.model;
                     switch (model.forceStatus)
                     {

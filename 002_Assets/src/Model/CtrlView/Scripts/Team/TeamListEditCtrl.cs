@@ -60,6 +60,7 @@ namespace Game
 
 		private void OnHeroButtonClick(MemberContainer heroCom)
 		{
+			if (!heroCom.transform.IsChildOf(transform)) return;
 			HeroModule roleData = heroCom.heroData;
 			UIButton button = heroCom.button;
 			switch(model.type)

@@ -100,6 +100,7 @@ public class ItemContainer : BaseListItem
         numberLabel.text = propData.iCount.ToString();
         priceLabel.text = Localization.Get("csdj") + "：" + (propData.bSellFlag ? propData.iSellPrice.ToString() : Localization.Get("bkcs"));
         UISprite btnSprite = Game.NGUIUtility.GetChildComponent<UISprite>(button.gameObject, "Sprite");
+        button.gameObject.SetActive(true);
         if (propData.bUseFlag)
         {
             btnSprite.spriteName = "shiyong";

@@ -126,7 +126,8 @@ namespace Game
 
         internal void AfterPKFriend()
         {
-            
+            data.bPKFlag = true;
+            detailButton.gameObject.SetActive(false);
         }
     }
 }

@@ -68,6 +68,8 @@ namespace Game
             model.artifact.iQuality = seledtedArtifactData.iQuality;
 
             seledtedArtifactData.DeepCopy(model.artifact);
+            ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.RefreshView();
+            ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.GetComponentInParent<ArtifactHeroItem>().RefreshProps();
         }
 
         public void RefreshView()

@@ -52,6 +52,7 @@ namespace Game
 			if(data.leagueType != 0) {
 				rankLabel.text = Mapping.GetMapping(Mapping.XmlFile.Mapping, "Leagues/League", ((int)data.leagueType).ToString(), true).InnerText;
 				jingJiSprite.spriteName = Mapping.GetMapping(Mapping.XmlFile.Mapping, "ratedbattleicon/icon", ((int)data.leagueType).ToString(), true).Attributes["spriteName"].Value;
+				jingJiLabel.text = string.Empty;
 				if(data.leagueType == LeagueType.Master) {
 					int intLeagueRank = Mathf.Abs(data.iLeagueRank);
 					string text = intLeagueRank.ToString().ToCharArray().Aggregate(string.Empty, (current, charText) => current + "r" + charText);

@@ -84,15 +84,9 @@ namespace Game
             return Resources.Load(res);
         }
 
+        //资源即时可用：窗口在调用返回前已创建，随后的查找（ctrl、WindowMgr）能看到它
         public void LoadPrefabs(string res, Action<UnityEngine.Object> onLoaded)
         {
-            StartCoroutine(_LoadPrefabs(res, onLoaded));
-        }
-
-        //异步加载：资源在下一帧可用
-        IEnumerator _LoadPrefabs(string res, Action<UnityEngine.Object> onLoaded)
-        {
-            yield return null;
             var asset = Resources.Load(res);
             if (onLoaded != null)
             {

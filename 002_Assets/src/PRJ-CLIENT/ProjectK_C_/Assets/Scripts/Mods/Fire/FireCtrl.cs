@@ -79,6 +79,7 @@ namespace Game
 
 		private void OnHeroButtonClick(MemberContainer heroCom)
 		{
+			if (!heroCom.transform.IsChildOf(transform)) return;
 			HeroModule _heroData = heroCom.heroData;
 			if(!_heroData.isUp)
 			{
