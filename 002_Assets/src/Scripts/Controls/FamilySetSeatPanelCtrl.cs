@@ -96,7 +96,7 @@ namespace Game
                 list.Add(new FamilyMembersViewItemModel(item[0].ToString(), item[1].ToString(), item[2].ToString(), (int)item[3], string.Empty, string.Empty, (bool)item[4] ? FamilySeatType.ViceLeader : FamilySeatType.Member,false));
             }
             content.SetData(list.Cast<object>().ToList());
-            currentNum = getViceLeaderList().Count;
+            currentNum = 0;
             maxNum = 2;
         }
         #endregion
@@ -105,6 +105,7 @@ namespace Game
         public void RefreshView()
         {
             NGUITools.BringForward(this.gameObject);
+            currentNum = getViceLeaderList().Count;
             memberNumLabel.text = string.Format(Localization.Get("fzz") + ": {0} / {1}", currentNum, maxNum);
         }
 
@@ -119,7 +120,6 @@ namespace Game
                 if (getViceLeaderList().Count < maxNum)
                 {
                     list[index].SeatType = FamilySeatType.ViceLeader;
-                    currentNum = getViceLeaderList().Count;
                     RefreshView();
                     return true;
                 }
@@ -131,7 +131,6 @@ namespace Game
             else
             {
                 list[index].SeatType = FamilySeatType.Member;
-                currentNum = getViceLeaderList().Count;
                 RefreshView();
             }
             return false;

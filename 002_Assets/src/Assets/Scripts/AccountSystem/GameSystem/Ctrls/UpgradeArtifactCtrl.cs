@@ -64,12 +64,13 @@ namespace Game
             model.artifact = new UpgradeArtifactModel.Artifact(data);
 
             //取得已拥有神器ITEM数据同步
-            var seledtedArtifactData = ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.data;
+            var seledtedArtifactItem = ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem;
+            var seledtedArtifactData = seledtedArtifactItem.data;
             model.artifact.iQuality = seledtedArtifactData.iQuality;
 
             seledtedArtifactData.DeepCopy(model.artifact);
-            ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.RefreshView();
-            ArtifactHeroListCtrl.ctrl.model.seledtedArtifactItem.GetComponentInParent<ArtifactHeroItem>().RefreshProps();
+            seledtedArtifactItem.RefreshView();
+            seledtedArtifactItem.GetComponentInParent<ArtifactHeroItem>().RefreshProps();
         }
 
         public void RefreshView()
