@@ -143,6 +143,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADeactivatedFluidEmitsAndUpdatesItsTreeAgainWhenReactivated()
+        {
+            PlayerLoop.Reset();
+            Fluid fluid = NewFluid("Water", null);
+            FluidEmitter emitter = AddEmitter<FluidCubeEmitter>(fluid, 10, 1);
+            TreeCounter plugin = fluid.gameObject.AddComponent<TreeCounter>();
+            Assert.True(PlayerLoop.RunUntil(() => fluid.particleCount > 0, 2));
+
+            fluid.gameObject.SetActive(false);
+            PlayerLoop.Run(0.1f);
+            fluid.gameObject.SetActive(true);
+            int trees = plugin.trees;
+
+            Assert.True(PlayerLoop.RunUntil(() => emitter.particleCount == 10 && plugin.trees > trees + 5, 5));
+        }
+
+        [Fact]
         public void FindFindAllAndAllLocateFluids()
         {
             PlayerLoop.Reset();

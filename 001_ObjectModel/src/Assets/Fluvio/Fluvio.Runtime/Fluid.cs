@@ -220,6 +220,12 @@ namespace BrireTix.Fluvio
             }
         }
 
+        void OnDisable()
+        {
+            StopAllCoroutines();
+            mInitialized = false;
+        }
+
         void OnDestroy()
         {
             if (mManager != null) // As long as the manager has been initalized...
@@ -367,7 +373,7 @@ namespace BrireTix.Fluvio
                         TreeUpdate_SingleThread();
                     }
 
-                    for (int i = 0; i < treeUpdateFrequency; ++i)
+                    for (int i = 0; i < Mathf.Max(1, treeUpdateFrequency); ++i)
                     {
                         yield return new WaitForFixedUpdate();
                     }
@@ -427,12 +433,12 @@ namespace BrireTix.Fluvio
                 {
                     found = true;
                     candidates.Add(particle);
-
-                    if (!found)
-                    {
-                        FindCandidates_INTERNAL(ref candidates, destination);
-                    }
                 }
+            }
+
+            if (!found && destination >= 0)
+            {
+                FindCandidates_INTERNAL(ref candidates, destination);
             }
         }
 
@@ -604,7 +610,7 @@ namespace BrireTix.Fluvio
         /// <returns></returns>
         public static IFluid[] All()
         {
-            return (IFluid[])FindSceneObjectsOfType(typeof(Fluid));
+            return FindSceneObjectsOfType(typeof(Fluid)).Cast<IFluid>().ToArray();
         }
 
         #endregion
@@ -757,7 +763,7 @@ namespace BrireTix.Fluvio
         // Assign multiple materials. Will resize the list, so no need to destroy.
         public void SetMaterials(IList<Material> materials)
         {
-            mMaterials = (Material[])materials;
+            mMaterials = materials as Material[] ?? (materials != null ? materials.ToArray() : null);
         }
 
         // Material accessor.
