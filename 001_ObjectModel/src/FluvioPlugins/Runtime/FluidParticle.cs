@@ -237,7 +237,8 @@ namespace BrireTix.Fluvio
             
 			mCollider.material = mFluid.physicMaterial;			
 			
-			mParticleRigidbody.mass = mFluid.particleMass;
+			mParticleMass = mFluid.particleMass;
+			mParticleRigidbody.mass = mParticleMass;
 			mParticleRigidbody.constraints |= RigidbodyConstraints.FreezeRotation;
 			mParticleRigidbody.drag = 0.0f;
 			mParticleRigidbody.angularDrag = 0.0f;
