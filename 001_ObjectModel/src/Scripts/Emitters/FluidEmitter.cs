@@ -255,12 +255,13 @@ namespace BrireTix.Fluvio.Emitters
 		private void StartEmission()
 		{
 			if(!mCoroutine)
-			     StartCoroutine(EmitterUpdate());
+			     StartCoroutine("EmitterUpdate");
 		}
 		
 		private void StopEmission()
 		{
 			StopCoroutine("EmitterUpdate");
+			mCoroutine = false;
 
 			mEmitting = false;
 		}
