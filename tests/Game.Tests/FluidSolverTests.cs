@@ -35,7 +35,7 @@ namespace Game.Tests
             FluidParticlePhysicsInfo far = new FluidParticlePhysicsInfo(p[0], p[2]);
 
             Assert.Equal(0.5f, near.v, 5);
-            Assert.Equal(0.660944f, FluidKernels.Poly6(near, 1000), 4);      // 315/(64 pi h^6) (h^2 - v^2)^3
+            Assert.Equal(0.660944f, FluidKernels.Poly6(near, 1000), 4);      // 315/(64 pi h^9) (h^2 - v^2)^3
             Assert.Equal(0.191995f, FluidKernels.BSpline(near, 1000), 4);
             Assert.Equal(4.274487f, FluidKernels.Spiky(near).x, 4);          // along p0 - p1, i.e. -x, times a negative factor
             Assert.Equal(0f, FluidKernels.Poly6(far, 1000));                 // outside the support (v >= 1)

@@ -25,7 +25,7 @@ namespace BrireTix.Fluvio.Solvers
 
         public static float Poly6(FluidParticlePhysicsInfo pInfo, float x)
         {
-            float Poly6 = 315f / (64f * Mathf.PI * pInfo.smoothingDistance6);
+            float Poly6 = 315f / (64f * Mathf.PI * (pInfo.smoothingDistance6 * pInfo.smoothingDistanceCubed));
             float resultApproximation = 0f;
             if (pInfo.v > 0f && pInfo.v < 1f) {
                 resultApproximation = x / pInfo.pDensity * (Poly6 * (pInfo.smoothingDistanceSquared - pInfo.vSquared) * (pInfo.smoothingDistanceSquared - pInfo.vSquared) * (pInfo.smoothingDistanceSquared - pInfo.vSquared));
