@@ -194,7 +194,7 @@ namespace BrireTix.Fluvio.Solvers
                 FindNeighbors();
             }
             // If the fluid's damping is zero, then the simulation is halted. Or if the particle is sleeping.
-            if (particle.fluid.damping == 0 || particle.isSleeping)
+            if (particle.fluid == null || particle.fluid.damping == 0 || particle.isSleeping)
                 return;
             if (particle.color != 1f)
                 particle.surfaceParticle = false;
@@ -244,6 +244,8 @@ namespace BrireTix.Fluvio.Solvers
             // Calculate surface tension additively. Only apply to surface particles.
             if (particle.surfaceParticle && otherInfo.surfaceParticle)
                 surfaceTension = otherInfo.towards * (particle.fluid.surfaceTension / particle.density * FluidKernels.BSpline(otherInfo, particle.fluid.surfaceTension));
+            else
+                surfaceTension = Vector3.zero;
         }
 
         /// <summary>

@@ -36,6 +36,8 @@ namespace BrireTix.Fluvio.Solvers
             // Calculate surface tension additively. Only apply to surface particles.
             if (particle.surfaceParticle && otherInfo.surfaceParticle)
                 surfaceTension = otherInfo.towards * (particle.fluid.surfaceTension / particle.density * FluidKernels.BSpline2D(otherInfo, particle.fluid.surfaceTension));
+            else
+                surfaceTension = Vector3.zero;
         }
     }
 }
