@@ -171,7 +171,7 @@ public class ServerContainer : MonoBehaviour
 
 					                          Server newServer = null;
 
-					                          while (index < localList.Count - 1 && newServer == null)
+					                          while (index < localList.Count && newServer == null)
 					                          {
 						                          newServer = ctrl.model.allList.FirstOrDefault(n =>
 							                          {
