@@ -68,7 +68,7 @@ namespace Game
             {
                 GameObject.Destroy(icon.transform.GetChild(0).gameObject);
             }
-            var role = Statics.GetRolePrefab("1");
+            var role = Statics.GetRolePrefab(spriteId);
             if (role != null)
             {
                 role.transform.parent = icon.transform;
