@@ -80,6 +80,7 @@ namespace Game
             {
                 var existedPanel = Global.It.UIParentTransform.gameObject.GetChildComponent<W>(res);
                 existedPanel.existedInUIRoot = exitedInRoot;
+                existedPanel._id = string.IsNullOrEmpty(id)? NGUIUtility.GenerateID():id;
                 if (!existedPanel.gameObject.activeSelf)
                 {
                     existedPanel.gameObject.SetActive(true);
