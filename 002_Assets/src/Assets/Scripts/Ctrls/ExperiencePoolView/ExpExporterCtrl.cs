@@ -143,6 +143,7 @@ namespace Game
         public void ExpImportEcho(JArray data)
         {
             List<ExpExporterModel.HeroData> list = new List<ExpExporterModel.HeroData>();
+            List<ExpExporterModel.HeroData> nowList = new List<ExpExporterModel.HeroData>();
             List<ExpExporterModel.HeroData> datas = model.list.ToList();
             model.list.Clear();
             okButton.gameObject.SetActive(false);
@@ -156,12 +157,13 @@ namespace Game
                 if (orginalData != null)
                 {
                     list.Add(orginalData);
+                    nowList.Add(info);
                 }
                 model.list.Add(info);
             }
-            for(int i = 0; i < model.list.Count; i++)
+            for(int i = 0; i < list.Count; i++)
             {
-                ExpExporterModel.HeroData nowData = model.list[i];
+                ExpExporterModel.HeroData nowData = nowList[i];
                 var currentData = list[i];
                 PlayExpRunAnimation(currentData, nowData);
             }
