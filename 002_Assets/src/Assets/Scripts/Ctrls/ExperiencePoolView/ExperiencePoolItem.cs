@@ -58,6 +58,7 @@ namespace Game
             }
             else
             {
+                checkBox.gameObject.SetActive(true);
                 checkBox.value = hd.selectState;
             };
         }
