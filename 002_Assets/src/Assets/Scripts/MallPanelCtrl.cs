@@ -147,8 +147,10 @@ namespace Game
                 if ((int)data[10] > 0)
                 {
                     NGUIUtility.GetChildUILabel(view, "timeMark").gameObject.SetActive(true);
-                    NGUIUtility.GetChildUILabel(view, flag ? "timeLabel" : "timeLabel_" + i).text = Statics.GetFullTime((int)data[10]);
-                    NGUIUtility.GetChildUILabel(view, flag ? "timeLabel" : "timeLabel_" + i).gameObject.name = "timeLabel_" + i;
+                    UILabel timeLabel = NGUIUtility.GetChildUILabel(view, "timeLabel_" + i);
+                    if (timeLabel == null) timeLabel = NGUIUtility.GetChildUILabel(view, "timeLabel");
+                    timeLabel.text = Statics.GetFullTime((int)data[10]);
+                    timeLabel.gameObject.name = "timeLabel_" + i;
                 }
                 else
                 {
