@@ -129,6 +129,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AResultWithAnEmptyBattlePopsItsResultsAtOnce()
+        {
+            Enter();
+            server.Push(3007, "[3007, 1, 1, 1, 101, [101, [], [[3, 100]]]]");
+            Click("eventBtn0");
+            Assert.True(WaitFor(() => Open("sureBtn")));
+            Click("sureBtn");
+            Assert.True(WaitFor(() => Shows("descText: 战斗力永久提升100")) && !Shows("BattleCtrl"));
+        }
+
+        [Fact]
         public void FightResultPlaysTheBattleThenPopsTheResults()
         {
             Enter();

@@ -138,6 +138,11 @@ namespace Game
                         JArray jArray = (JArray)data[1];
                         if (jArray.Count > 0)
                             Messenger.Broadcast<JArray, Action<bool>>(NotifyTypes.OpenBattleWindow, jArray, handler);
+                        else
+                        {
+                            Messenger.Broadcast(NotifyTypes.GetMenuOpenInfo);
+                            Messenger.Broadcast(NotifyTypes.PopEventResult);
+                        }
                     }
                     else
                     {
