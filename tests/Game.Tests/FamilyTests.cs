@@ -213,6 +213,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AClosedTowerStaysClosedWhenItsTimerEnds()
+        {
+            server.Push(8101, Reply("8101.json").Replace("3600000", "2000"));
+            OpenFamily();
+            Tap("bgBtn", "TimeLabel: 挑战剩余时间：00:0");
+            Tap("BackButton", "FamilyMainPanelCtrl");
+            Wait(3);
+            Assert.Equal(1, Sent("8101"));
+            Assert.False(Shows("FamilyBattleFieldCtrl"));
+        }
+
+        [Fact]
         public void BossFightReplaysAndReturnsToTheTower()
         {
             OpenFamily();

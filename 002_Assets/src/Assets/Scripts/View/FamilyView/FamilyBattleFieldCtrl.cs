@@ -174,6 +174,7 @@ namespace Game
 
         public void SlideOut()
         {
+            Timer.RemoveTimer("FamilyBattleFieldTimer");
             ShowAllVisibleWindow();
             NGUITools.BringForward(gameObject);
             Slide(false, Vector3.down, () => CtrlBase<FamilyBattleFieldModel, FamilyBattleFieldCtrl>.Close(), 0f);
