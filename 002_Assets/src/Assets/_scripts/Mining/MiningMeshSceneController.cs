@@ -564,12 +564,14 @@ namespace Game
 			foreach(MiningMeshSceneOreTile tile in TileInfoMapping.Values){
 				if(tile.I<_minI){
 					_minI = tile.I;
-				}else if(tile.I>_maxI){
+				}
+				if(tile.I>_maxI){
 					_maxI = tile.I;
 				}
 				if(tile.J<_minJ){
 					_minJ = tile.J;
-				}else if(tile.J>_maxJ){
+				}
+				if(tile.J>_maxJ){
 					_maxJ = tile.J;
 				}
 				tileKey = tile.I+"_"+tile.J;
