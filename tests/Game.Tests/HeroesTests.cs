@@ -191,6 +191,10 @@ namespace Game.Tests
             Click("RecruitButton(Clone)");
             Assert.True(WaitFor(() => Shows("金币不足")) && !Open("MemberDetailXView(Clone)"));
             Assert.False(RecruitModel.isRequesting, "a refused draw lets the next one go");
+            server.Push(4201, "[4201, []]");
+            Click("RecruitButton(Clone)");
+            Assert.True(WaitFor(() => Shows("抽取失败，请重试！")) && !Open("MemberDetailXView(Clone)"));
+            Assert.False(RecruitModel.isRequesting, "an empty draw lets the next one go");
 
             Click("RecruitButton(Clone)#4");
             Assert.True(WaitFor(() => Open("TenMemberView(Clone)") && Shows("PericLabel: 900钻石十连抽")) && Logged("/new 12777 M(4201)"));

@@ -40,6 +40,7 @@ namespace Game
                 else
                 {
                     PopMessageCtrl.Show("抽取失败，请重试！");
+                    RecruitModel.isRequesting = false;
                 }
                 
             });
