@@ -180,6 +180,10 @@ namespace Game
                 {
                     c.RefreshView2(titleStr);
                 }
+                else
+                {
+                    c.RefreshView();
+                }
             };
 
             InstantiateView("Views/InventoryView/SellConfirmView", cb);
