@@ -36,8 +36,12 @@ namespace Game
 
         public void RefreshView()
         {
-            foreach (Transform tran in grid.transform)
+            for (int c = grid.transform.childCount - 1; c >= 0; c--)
+            {
+                Transform tran = grid.transform.GetChild(c);
+                tran.parent = null;
                 Destroy(tran.gameObject);
+            }
             for (int i = 0; i < model.list.Count; i++)
             {
                 GameObject row = Statics.GetPrefabClone("Views/ExchangePlaceView/ExchangeItemView");
