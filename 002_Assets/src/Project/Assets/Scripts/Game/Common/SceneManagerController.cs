@@ -236,7 +236,9 @@ namespace Game
             var world = Root("AreaWorld");
             var cameras = Child(world, "Cameras");
             cameras.transform.localPosition = new Vector3(0f, 0f, -10f);
-            Child(cameras, "AreaCamera").AddComponent<Camera>().orthographicSize = Statics.resolution.y / 2f;
+            var areaCamera = Child(cameras, "AreaCamera").AddComponent<Camera>();
+            areaCamera.orthographic = true;
+            areaCamera.orthographicSize = Statics.resolution.y / 2f;
             var area = Child(world, "area1");
             Child(area, "yuns");
             var lands = Child(area, "lands");
