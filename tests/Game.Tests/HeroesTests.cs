@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Game;
 using UnityEngine;
@@ -206,6 +207,19 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Count("/new 12777") == 2));
             Assert.Single(Global.It.WindowMgr.Get<TenMemberCtrl>());
             Assert.False(RecruitModel.isRequesting);
+        }
+
+        [Fact]
+        public void AClosedRecruitWindowStaysClosedWhenTheFreeDrawComes()
+        {
+            server.Push(4200, File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), "4200.json")).Replace("600000", "2000"));
+            LogIn();
+            Click("zhaomuBtn");
+            Assert.True(WaitFor(() => Shows("TimeLabel: 00:01后免费") || Shows("TimeLabel: 00:02后免费")));
+            Click("BackButton");
+            Wait(3);
+            Assert.False(Open("RecruitView(Clone)"));
+            Assert.Equal(1, Count("/new 4200"));
         }
 
         [Fact]

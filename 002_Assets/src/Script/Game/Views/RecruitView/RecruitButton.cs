@@ -45,6 +45,12 @@ public class RecruitButton : MonoBehaviour {
     }
 
 
+    void OnDestroy() {
+        if (data != null) {
+            Timer.RemoveTimer("countFreeRecruit" + data.iType);
+        }
+    }
+
     public void RefreshRecruitButton(int num) {
         if (data.resourceType == Resource.Gold) {
             CostLabel.text = num.ToString();
