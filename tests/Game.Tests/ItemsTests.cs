@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Game;
 using Xunit;
@@ -39,6 +40,17 @@ namespace Game.Tests
             Assert.True(Logged("/new 5102 201") && WaitFor(() => Count("/new 24001") == 3));
             Click("backBtn");
             Assert.True(WaitFor(() => Shows("WeaponMembersCtrl") && Logged("/new 610002 M(4004) [1]")), "back refreshes the chosen hero");
+        }
+
+        [Fact]
+        public void AWeaponIsEquippedWhenNoneIsInUse()
+        {
+            server.Push(24001, File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), "24001.json")).Replace("true, true]", "true, false]"));
+            Menu("ChengZhangButton", "ShengJiButton");
+            Click("OrangeButton");
+            Assert.True(WaitFor(() => Shows("equipBtnLabel: 穿戴")));
+            Click("equipBtn");
+            Assert.True(Logged("/new 4010 ") && Shows("equipBtnLabel: 装备中"));
         }
 
         [Fact]

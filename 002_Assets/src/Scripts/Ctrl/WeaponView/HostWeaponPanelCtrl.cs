@@ -374,7 +374,8 @@ namespace Game
                 {
                     Messenger.Broadcast<int>(NotifyTypes.SwitchHostWeapon,(int)weaponData[0]);
 
-                    weaponListGrid.GetChild(weaponUsingIndex).GetChild(2).gameObject.SetActive(false);
+                    if (weaponUsingIndex >= 0)
+                        weaponListGrid.GetChild(weaponUsingIndex).GetChild(2).gameObject.SetActive(false);
                     weaponListGrid.GetChild(index).GetChild(2).gameObject.SetActive(true);
 
                     weaponUsingIndex = index;
