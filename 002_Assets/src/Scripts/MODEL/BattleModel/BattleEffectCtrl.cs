@@ -30,7 +30,7 @@ public class BattleEffectCtrl : MonoBehaviour
         Vector3 aWorld = effectCamera.ViewportToWorldPoint(aView);
         effectCamera.rect = battleCamera.rect;
         defencerPos = new Vector3(dWorld.x, dWorld.y, dWorld.z);
-        attackerPos = new Vector3(aWorld.x, dWorld.y, aWorld.z);
+        attackerPos = new Vector3(aWorld.x, aWorld.y, aWorld.z);
     }
     public void AddEffect(GameObject go,Vector3 pos)
     {
