@@ -139,7 +139,9 @@ namespace Game
             model.level = (int)data[1];
             model.curP = (int)data[2];
             model.maxP = (int)data[3];
-            model.name = FamilyTechnologyCtrl.ctrl.model.list.FirstOrDefault(n => n.id == model.windowType).name;
+            var tech = FamilyTechnologyCtrl.ctrl != null ? FamilyTechnologyCtrl.ctrl.model.list.FirstOrDefault(n => n.id == model.windowType) : null;
+            if (tech != null)
+                model.name = tech.name;
             var jArray = (JArray)data[4];
             int count = jArray.Count;
             if (count >= 1)
