@@ -259,7 +259,7 @@ namespace Game
 
         internal void ChangeTianTiPlayersEcho(JArray jArray)
         {
-            JToken dataarr = jArray["data"];
+            JToken dataarr = jArray[0];
             model.list.Clear();
             foreach (JArray a in dataarr)
             {
