@@ -105,7 +105,7 @@ namespace Player
                             continue;
                     }
                 }
-                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
                 {
                     Console.WriteLine(Usage);
                     continue;
