@@ -115,7 +115,9 @@ namespace Game
             model.level = (int)data[0];
             model.curP = (int)data[1];
             model.maxP = (int)data[2];
-            model.name = FamilyTechnologyCtrl.ctrl.model.list.FirstOrDefault(n => n.id == model.windowType).name;
+            var tech = FamilyTechnologyCtrl.ctrl != null ? FamilyTechnologyCtrl.ctrl.model.list.FirstOrDefault(n => n.id == model.windowType) : null;
+            if (tech != null)
+                model.name = tech.name;
             var _jArray = (JArray)data[3];
             int _count = _jArray.Count;
             if (_count >= 1)
