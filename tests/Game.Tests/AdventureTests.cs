@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 5: the main screen after login: adventure, events and their results, the player bar, the heartbeat, the menu.
+    // The main screen after login: adventure, events and their results, the player bar, the heartbeat, the menu.
     public class AdventureTests : GameRun
     {
         void Enter()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 12: the battle replay, the arena (rated battle, TianTi and its store), leaderboards and fight words; the PK winner
+    // The battle replay, the arena (rated battle, TianTi and its store), leaderboards and fight words; the PK winner
     // after a friend fight is FriendsTests.PKButtonFightsTheFriendAndTheWinnerLeavesWords.
     public class BattleTests : GameRun
     {

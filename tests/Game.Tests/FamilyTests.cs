@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 9: the family screens from the main screen's family button (8000 answers as a member, 8000.nofamily.json as a newcomer).
+    // The family screens from the main screen's family button (8000 answers as a member, 8000.nofamily.json as a newcomer).
     public class FamilyTests : GameRun
     {
         static string Reply(string file)

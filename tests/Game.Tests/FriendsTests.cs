@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 10: friends (list, gifts, add, notices, settings), player info, the friend fight, mail, invitations and the quiz.
+    // Friends (list, gifts, add, notices, settings), player info, the friend fight, mail, invitations and the quiz.
     public class FriendsTests : GameRun
     {
         // Game time runs ahead of the clock: give the server's replies room on a busy machine.

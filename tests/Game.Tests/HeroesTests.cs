@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 7: heroes and team: team edit, hero lists, member detail, awakening, recruiting, temple, fusion and reincarnation, food, dismissing.
+    // Heroes and team: team edit, hero lists, member detail, awakening, recruiting, temple, fusion and reincarnation, food, dismissing.
     public class HeroesTests : GameRun
     {
         // 4000.json: heroes 1-3 in the team (sites 0-2), 4-6 in reserve; PlayerInfo allows 5 in the team.

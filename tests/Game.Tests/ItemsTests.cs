@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 8: weapons, artifacts, inventory, experience pool, handbook, exchange and badges, opened from the main screen and its menu.
+    // Weapons, artifacts, inventory, experience pool, handbook, exchange and badges, opened from the main screen and its menu.
     public class ItemsTests : GameRun
     {
         void Menu(string tab, string button)

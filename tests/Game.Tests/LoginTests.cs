@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 4: the login scene from the start, against the server stand-in; replies may take a while on a busy machine.
+    // The login scene from the start, against the server stand-in; replies may take a while on a busy machine.
     public abstract class LoginRun : GameRun
     {
         protected LoginRun(bool start) : base(start)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 6: the world map scene, the tutorial guide, the adventure milestones, the battle background and the login strip.
+    // The world map scene, the tutorial guide, the adventure milestones, the battle background and the login strip.
     public class MapTests : GameRun
     {
         new int Count(string text)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 11: mining - the scene, digging, harvesting, events, the map, strength and detonators, the hidden-mine game.
+    // Mining - the scene, digging, harvesting, events, the map, strength and detonators, the hidden-mine game.
     public class MiningTests : GameRun
     {
         // Screen points of the tiles under the start (the camera on X 1, Y 1, 80 px a tile; see replies/2016.json): row 1 holds

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 13: the activity hub and its screens, recharge (unpaid), month card, the money tree, the mall, the chamber
+    // The activity hub and its screens, recharge (unpaid), month card, the money tree, the mall, the chamber
     // of commerce, sign-in, the new-player rewards, the announcement board and the resource info.
     public class ShopTests : GameRun
     {

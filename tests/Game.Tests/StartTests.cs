@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 3: the program's start, the common windows and the network path to the server stand-in.
+    // The program's start, the common windows and the network path to the server stand-in.
     public class StartTests : GameRun
     {
         [Fact]
