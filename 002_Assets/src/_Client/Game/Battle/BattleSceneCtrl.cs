@@ -55,38 +55,38 @@ namespace Game.Battle {
             this.bModel = this.battleCtrl.model;
             this.Init();
             int count = this.bModel.battleAttackerTeam.dataList.Count;
-            int num2 = Mathf.FloorToInt((float)(((float)count) / 5f));
+            int lastRow = Mathf.FloorToInt(count / 5f);
             int yu = count % 5;
             Vector3 vector = new Vector3();
             this.centerPos = new Vector3(this.centerPos.x, this.centerPos.y, 0f);
             for (int i = 0; i < count; i++) {
                 vector = new Vector3();
                 BattleModel.Attacker attacker = this.bModel.battleAttackerTeam.dataList[i];
-                int num7 = i % 5;
-                int indexY = Mathf.FloorToInt((float)(((float)i) / 5f));
-                if (num2 == indexY) {
+                int indexX = i % 5;
+                int indexY = Mathf.FloorToInt(i / 5f);
+                if (lastRow == indexY) {
                     vector = this.GetAdjustVector(yu);
                 }
-                attacker.vPostion = this.GetPosition(num7, indexY, BattleModel.RoleBattleType.BattleAttacker, vector);
+                attacker.vPostion = this.GetPosition(indexX, indexY, BattleModel.RoleBattleType.BattleAttacker, vector);
             }
             this.bModel.battleAttackerTeam.leaderPos = this.GetPosition(2, -1, BattleModel.RoleBattleType.BattleAttacker, new Vector3());
-            this.bModel.battleAttackerTeam.centerPos = new Vector3(0f, ((-48 - ((((Mathf.CeilToInt((float)(((float)count) / 5f)) - 1) * 0x35) + 0x30) / 2)) / 100f), 0f) + this.centerPos;
+            this.bModel.battleAttackerTeam.centerPos = new Vector3(0f, ((-startY - ((((Mathf.CeilToInt(count / 5f) - 1) * (spreitHeight + intervalY)) + spreitHeight) / 2)) / 100f), 0f) + this.centerPos;
             this.bModel.battleAttackerTeam.popNumberPos = this.GetPosition(4, 0, BattleModel.RoleBattleType.BattleAttacker, new Vector3());
             count = this.bModel.battleDefencerTeam.dataList.Count;
-            num2 = Mathf.FloorToInt((float)(((float)count) / 5f));
+            lastRow = Mathf.FloorToInt(count / 5f);
             yu = count % 5;
             for (int j = 0; j < count; j++) {
                 vector = new Vector3();
                 BattleModel.Defencer defencer = this.bModel.battleDefencerTeam.dataList[j];
-                int num11 = j % 5;
-                int num12 = Mathf.FloorToInt((float)(((float)j) / 5f));
-                if (num2 == num12) {
+                int indexX = j % 5;
+                int indexY = Mathf.FloorToInt(j / 5f);
+                if (lastRow == indexY) {
                     vector = this.GetAdjustVector(yu);
                 }
-                defencer.vPostion = this.GetPosition(num11, num12, BattleModel.RoleBattleType.BattleDefencer, vector);
+                defencer.vPostion = this.GetPosition(indexX, indexY, BattleModel.RoleBattleType.BattleDefencer, vector);
             }
             this.bModel.battleDefencerTeam.leaderPos = this.GetPosition(2, -1, BattleModel.RoleBattleType.BattleDefencer, new Vector3());
-            this.bModel.battleDefencerTeam.centerPos = new Vector3(0f, ((0x30 + ((((Mathf.CeilToInt((float)(((float)count) / 5f)) - 1) * 0x35) + 0x30) / 2)) / 100f), 0f) + this.centerPos;
+            this.bModel.battleDefencerTeam.centerPos = new Vector3(0f, ((startY + ((((Mathf.CeilToInt(count / 5f) - 1) * (spreitHeight + intervalY)) + spreitHeight) / 2)) / 100f), 0f) + this.centerPos;
             this.bModel.battleDefencerTeam.popNumberPos = this.GetPosition(4, 0, BattleModel.RoleBattleType.BattleDefencer, new Vector3());
             this.battleCtrl.battleEffectCtrl.UpdateData(this.attackerObject.transform.TransformPoint(this.bModel.battleAttackerTeam.centerPos), this.defencerObject.transform.TransformPoint(this.bModel.battleDefencerTeam.centerPos), this.battleCamera.cam);
         }
@@ -118,18 +118,18 @@ namespace Game.Battle {
             GameObject balloon = Resources.Load("Animations/balloons/balloons") as GameObject;
             foreach (BattleModel.Attacker current in this.bModel.battleAttackerTeam.dataList) {
                 HeroMapping.Hero roleMapping = Mapping.GetRoleMapping(current.sSpriteId);
-                string str = roleMapping.sprite;
+                string sprite = roleMapping.sprite;
                 BattleRole battleRole;
-                GameObject roleObject = this.CreateRole(str, current, shadow, balloon, out battleRole);
+                GameObject roleObject = this.CreateRole(sprite, current, shadow, balloon, out battleRole);
                 this.bModel.battleAttackerTeam.roleList.Add(battleRole);
                 roleObject.GetComponent<Animator>().CrossFade("walk_forward", 0f);
             }
             this.attackerPopNumberGameObject.transform.localPosition = this.bModel.battleAttackerTeam.popNumberPos;
             foreach (BattleModel.Defencer current in this.bModel.battleDefencerTeam.dataList) {
-                HeroMapping.Hero hero2 = Mapping.GetRoleMapping(current.sSpriteId);
-                string str2 = hero2.sprite;
+                HeroMapping.Hero roleMapping = Mapping.GetRoleMapping(current.sSpriteId);
+                string sprite = roleMapping.sprite;
                 BattleRole battleRole;
-                GameObject roleObject = this.CreateRole(str2, current, shadow, balloon, out battleRole);
+                GameObject roleObject = this.CreateRole(sprite, current, shadow, balloon, out battleRole);
                 this.bModel.battleDefencerTeam.roleList.Add(battleRole);
                 roleObject.GetComponent<Animator>().CrossFade("walk_down", 0f);
             }
@@ -145,10 +145,10 @@ namespace Game.Battle {
             NGUIUtility.SetParent((roleData is BattleModel.Defencer) ? this.defencerObject.transform : this.attackerObject.transform, rolePrefab.transform);
             rolePrefab.transform.localPosition = roleData.vPostion;
             GameObject child = NGUITools.AddChild(rolePrefab, shadow);
-            GameObject obj3 = NGUITools.AddChild(rolePrefab, balloon);
-            obj3.transform.localPosition = new Vector3(0f, 0.32f, -0.05f);
+            GameObject balloonObject = NGUITools.AddChild(rolePrefab, balloon);
+            balloonObject.transform.localPosition = new Vector3(0f, 0.32f, -0.05f);
             child.name = "Shadow";
-            obj3.name = "Balloon";
+            balloonObject.name = "Balloon";
             battleRole = rolePrefab.AddComponent<BattleRole>();
             battleRole.roleData = roleData;
             battleRole.sceneCtrl = this;
@@ -211,11 +211,11 @@ namespace Game.Battle {
                     if ((skillNode != null) && !string.IsNullOrEmpty(skillNode.hit_sprite)) {
                         this.battleCtrl.ShakeUI();
                         float time = this.PlayAttackedMotion(skillNode.hit_effect, packData.motionDefencerTeam, motion.motionDefencerData.bDodgeFlag, skillNode.body_color);
-                        float num2 = Time.time;
+                        float effectStart = Time.time;
                         yield return base.StartCoroutine(this.PlayEffect(skillNode.hit_sprite, packData.motionDefencerTeam));
-                        float num3 = Time.time;
-                        if ((num3 - num2) < time) {
-                            yield return new WaitForSeconds(time - (num3 - num2));
+                        float effectEnd = Time.time;
+                        if ((effectEnd - effectStart) < time) {
+                            yield return new WaitForSeconds(time - (effectEnd - effectStart));
                         }
                     } else if (motion.motionAttackerData.skill == null) {
                         this.battleCtrl.ShakeUI();
@@ -276,8 +276,8 @@ namespace Game.Battle {
             }
             yield return new WaitForSeconds(1.5f);
             List<BattleRole> failList = this.bModel.isAttackerWin ? this.bModel.battleDefencerTeam.roleList : this.bModel.battleAttackerTeam.roleList;
-            float num = 0f;
-            failList.ForEach(n => num = n.PlayFailAction());
+            float failTime = 0f;
+            failList.ForEach(n => failTime = n.PlayFailAction());
             yield return new WaitForSeconds(0.3f);
             this.battleCtrl.ShowExit();
             AudioManager.StopBackgroundMusic();
@@ -286,7 +286,7 @@ namespace Game.Battle {
             } else {
                 AudioManager.PlaySound("Fail", 1, string.Empty, 0f);
             }
-            yield return new WaitForSeconds((num + 0.5f) - 0.3f);
+            yield return new WaitForSeconds((failTime + 0.5f) - 0.3f);
             if (this.bModel.isAttackerWin) {
                 if (lastAttacker != null) {
                     float seconds = lastAttacker.gRoleSprite.GetComponent<BattleRole>().PlayBalloonAnimation();
@@ -358,63 +358,63 @@ namespace Game.Battle {
 
         private float PlayAttackedMotion(string motionName, BattleModel.Team targetTeam, bool bDodgeFlag, string bodyColor) {
             List<BattleRole> roleList = targetTeam.roleList;
-            float num = 0f;
+            float time = 0f;
             if (bDodgeFlag) {
                 foreach (BattleRole role in roleList) {
-                    num = role.PlayDodge();
+                    time = role.PlayDodge();
                 }
             } else if (!string.IsNullOrEmpty(motionName)) {
                 BattleModel.HitAction action = (BattleModel.HitAction)Convert.ToInt16(motionName);
                 switch (action) {
                     case BattleModel.HitAction.In:
-                        foreach (BattleRole role2 in roleList) {
-                            role2.TwinkleColor(bodyColor);
-                            num = role2.PlayGatherAction();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayGatherAction();
                         }
                         break;
 
                     case BattleModel.HitAction.Out:
-                        foreach (BattleRole role3 in roleList) {
-                            role3.TwinkleColor(bodyColor);
-                            num = role3.PlayBreakUpAction();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayBreakUpAction();
                         }
                         break;
 
                     case BattleModel.HitAction.BackOne:
-                        foreach (BattleRole role4 in roleList) {
-                            role4.TwinkleColor(bodyColor);
-                            num = role4.PlayBackOneAction();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayBackOneAction();
                         }
                         break;
 
                     case BattleModel.HitAction.BackThree:
-                        foreach (BattleRole role5 in roleList) {
-                            role5.TwinkleColor(bodyColor);
-                            num = role5.PlayBackThreeAction();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayBackThreeAction();
                         }
                         break;
 
                     case BattleModel.HitAction.Jump:
-                        foreach (BattleRole role6 in roleList) {
-                            role6.TwinkleColor(bodyColor);
-                            num = role6.PlayJumpAction();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayJumpAction();
                         }
                         break;
 
                     default:
-                        foreach (BattleRole role7 in roleList) {
-                            role7.TwinkleColor(bodyColor);
-                            num = role7.PlayNormalHurt();
+                        foreach (BattleRole role in roleList) {
+                            role.TwinkleColor(bodyColor);
+                            time = role.PlayNormalHurt();
                         }
                         break;
                 }
             } else {
-                foreach (BattleRole role8 in roleList) {
-                    role8.TwinkleColor(bodyColor);
-                    num = role8.PlayNormalHurt();
+                foreach (BattleRole role in roleList) {
+                    role.TwinkleColor(bodyColor);
+                    time = role.PlayNormalHurt();
                 }
             }
-            return num;
+            return time;
         }
 
         private void PlayPopAnimation(BattleModel.Team targetTeam, BattleModel.SideMotion sm) {
@@ -431,14 +431,14 @@ namespace Game.Battle {
             if (value != 0L) {
                 string str = string.Empty;
                 if (value > 0L) {
-                    string str2 = value.ToString();
-                    char[] chArray = str2.ToCharArray();
+                    string digits = value.ToString();
+                    char[] chArray = digits.ToCharArray();
                     str = chArray.Aggregate<char, string>("g+", (current, charText) => current + "g" + charText);
                 } else {
                     value = -value;
-                    string str3 = value.ToString();
-                    char[] chArray2 = str3.ToCharArray();
-                    str = chArray2.Aggregate<char, string>("r-", (current, charText) => current + "r" + charText);
+                    string digits = value.ToString();
+                    char[] chArray = digits.ToCharArray();
+                    str = chArray.Aggregate<char, string>("r-", (current, charText) => current + "r" + charText);
                 }
                 BattlePopNumber popNumber = targetTeam.popNumberGameObject.GetComponent<BattlePopNumber>();
                 popNumber.hudText.Add(str, Color.white, 0.15f);
@@ -469,7 +469,7 @@ namespace Game.Battle {
 
         private GameObject CreateEffect(string spriteName, out bool is3D) {
             is3D = false;
-            GameObject obj2 = null;
+            GameObject effectObject = null;
             if (string.IsNullOrEmpty(spriteName)) {
                 return null;
             }
@@ -481,23 +481,23 @@ namespace Game.Battle {
             if (type == "2D") {
                 is3D = false;
                 UnityEngine.Object original = Resources.Load(string.Format("Effects/2DEffects/{0}/Effect", spriteName));
-                obj2 = UnityEngine.Object.Instantiate(original) as GameObject;
+                effectObject = UnityEngine.Object.Instantiate(original) as GameObject;
             } else {
                 is3D = true;
-                GameObject obj3 = Resources.Load(string.Format("Effects/3DEffects/FT_CartoonEffect_Vol02/_Prefab/{0}", spriteName)) as GameObject;
-                obj2 = UnityEngine.Object.Instantiate(obj3) as GameObject;
+                GameObject prefab = Resources.Load(string.Format("Effects/3DEffects/FT_CartoonEffect_Vol02/_Prefab/{0}", spriteName)) as GameObject;
+                effectObject = UnityEngine.Object.Instantiate(prefab) as GameObject;
             }
             string sound = effect.sound;
             if (!string.IsNullOrEmpty(sound)) {
                 AudioManager.PlaySound(sound, 1, string.Empty, 0f);
             }
-            return obj2;
+            return effectObject;
         }
 
         public void OnAttackerForwardEnd(bool isAttacker) {
             this.attackerForwardCounter++;
-            int num = !isAttacker ? this.bModel.battleDefencerTeam.dataList.Count : this.bModel.battleAttackerTeam.dataList.Count;
-            if (this.attackerForwardCounter == num) {
+            int teamCount = !isAttacker ? this.bModel.battleDefencerTeam.dataList.Count : this.bModel.battleAttackerTeam.dataList.Count;
+            if (this.attackerForwardCounter == teamCount) {
                 bModel.state = BattleModel.BattleState.effect;
             }
         }
