@@ -101,21 +101,21 @@ namespace Game
 				JArray jArray = (JArray)obj["data"];
 				if (jArray.Count > 2)
 				{
-					int num = (int)jArray[0];
-					int num2 = (int)jArray[1];
-					int num3 = (int)jArray[2];
-					GameObject gameObject = GameObject.Find("AreaCamera");
-					GameObject gameObject2 = GameObject.Find("island_click_" + num + "_" + num2);
-					if (gameObject != null && gameObject2 != null)
+					int area = (int)jArray[0];
+					int island = (int)jArray[1];
+					int golds = (int)jArray[2];
+					GameObject areaCamera = GameObject.Find("AreaCamera");
+					GameObject islandClick = GameObject.Find("island_click_" + area + "_" + island);
+					if (areaCamera != null && islandClick != null)
 					{
-						JObject matchResolutionInRange = Statics.GetMatchResolutionInRange(gameObject.GetComponent<Camera>().WorldToScreenPoint(gameObject2.transform.position), 200, 200, 68, 36);
+						JObject matchResolutionInRange = Statics.GetMatchResolutionInRange(areaCamera.GetComponent<Camera>().WorldToScreenPoint(islandClick.transform.position), 200, 200, 68, 36);
 						Messenger.Broadcast(NotifyTypes.ShowAreaFontNoticePanel, new JArray
 						{
 							matchResolutionInRange["x"],
 							matchResolutionInRange["y"],
 							Localization.Get("syjd"),
 							Localization.Get("suoyoujd") + ":",
-							string.Format(Localization.Get("njbmm"), num3),
+							string.Format(Localization.Get("njbmm"), golds),
 							matchResolutionInRange["dir"]
 						});
 					}
@@ -134,13 +134,13 @@ namespace Game
 				JArray jArray = (JArray)obj["data"];
 				if (jArray.Count > 10)
 				{
-					int num = (int)jArray[0];
-					int num2 = (int)jArray[1];
-					GameObject gameObject = GameObject.Find("AreaCamera");
-					GameObject gameObject2 = GameObject.Find("island_click_" + num + "_" + num2);
-					if (gameObject != null && gameObject2 != null)
+					int area = (int)jArray[0];
+					int island = (int)jArray[1];
+					GameObject areaCamera = GameObject.Find("AreaCamera");
+					GameObject islandClick = GameObject.Find("island_click_" + area + "_" + island);
+					if (areaCamera != null && islandClick != null)
 					{
-						JObject matchResolutionInRange = Statics.GetMatchResolutionInRange(gameObject.GetComponent<Camera>().WorldToScreenPoint(gameObject2.transform.position), 260, 506, 68, 36);
+						JObject matchResolutionInRange = Statics.GetMatchResolutionInRange(areaCamera.GetComponent<Camera>().WorldToScreenPoint(islandClick.transform.position), 260, 506, 68, 36);
 						Messenger.Broadcast(NotifyTypes.ShowAreaIslandInfoPanel, new JArray
 						{
 							matchResolutionInRange["x"],
@@ -183,26 +183,26 @@ namespace Game
 			});
 			Messenger.AddListener<Direction>(NotifyTypes.MakeAreaWorldMove, delegate(Direction dir)
 			{
-				GameObject gameObject = GameObject.Find("area1");
-				if (gameObject != null)
+				GameObject area = GameObject.Find("area1");
+				if (area != null)
 				{
-					GameObject gameObject2 = GameObject.Find("Cameras");
-					float z = gameObject2.transform.localPosition.z;
-					Camera component = GameObject.Find("AreaCamera").GetComponent<Camera>();
-					Vector3[] cameraCorners = Statics.GetCameraCorners(component, z);
+					GameObject cameras = GameObject.Find("Cameras");
+					float z = cameras.transform.localPosition.z;
+					Camera areaCamera = GameObject.Find("AreaCamera").GetComponent<Camera>();
+					Vector3[] cameraCorners = Statics.GetCameraCorners(areaCamera, z);
 					switch (dir)
 					{
 					case Direction.Left:
-						iTween.MoveAdd(gameObject, iTween.Hash("x", cameraCorners[0].x - cameraCorners[1].x, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
+						iTween.MoveAdd(area, iTween.Hash("x", cameraCorners[0].x - cameraCorners[1].x, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
 						break;
 					case Direction.Right:
-						iTween.MoveAdd(gameObject, iTween.Hash("x", cameraCorners[1].x - cameraCorners[0].x, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
+						iTween.MoveAdd(area, iTween.Hash("x", cameraCorners[1].x - cameraCorners[0].x, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
 						break;
 					case Direction.Up:
-						iTween.MoveAdd(gameObject, iTween.Hash("y", cameraCorners[0].y - cameraCorners[2].y, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
+						iTween.MoveAdd(area, iTween.Hash("y", cameraCorners[0].y - cameraCorners[2].y, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
 						break;
 					case Direction.Down:
-						iTween.MoveAdd(gameObject, iTween.Hash("y", cameraCorners[2].y - cameraCorners[0].y, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
+						iTween.MoveAdd(area, iTween.Hash("y", cameraCorners[2].y - cameraCorners[0].y, "time", 0.3f, "loopType", "none", "easetype", iTween.EaseType.linear, "delay", 0));
 						break;
 					}
 				}
