@@ -65,24 +65,24 @@ namespace Game
                 ItemNum = itemNum;
                 ItemColor = itemColor;
                 CanLock = canLock;
-                GameObject obj1 = Prefab.transform.GetChild(0).gameObject;
-                GameObject obj2 = Prefab.transform.GetChild(1).gameObject;
+                GameObject goldBoard = Prefab.transform.GetChild(0).gameObject;
+                GameObject descBoard = Prefab.transform.GetChild(1).gameObject;
                 if(Title == string.Empty && Desc == string.Empty)
                 {
-                    obj1.SetActive(true);
-                    obj2.SetActive(false);
-                    TextMesh tm = obj1.transform.GetChild(1).GetComponent<TextMesh>();
+                    goldBoard.SetActive(true);
+                    descBoard.SetActive(false);
+                    TextMesh tm = goldBoard.transform.GetChild(1).GetComponent<TextMesh>();
                     tm.text = Gold.ToString();
                     tm.color = GoldColor;
                 }
                 else
                 {
-                    obj1.SetActive(false);
-                    obj2.SetActive(true);
-                    TextMesh tm = obj2.transform.GetChild(0).GetComponent<TextMesh>();
+                    goldBoard.SetActive(false);
+                    descBoard.SetActive(true);
+                    TextMesh tm = descBoard.transform.GetChild(0).GetComponent<TextMesh>();
                     tm.text = Title;
                     tm.color = TitleColor;
-                    TextMesh tm1 = obj2.transform.GetChild(1).GetComponent<TextMesh>();
+                    TextMesh tm1 = descBoard.transform.GetChild(1).GetComponent<TextMesh>();
                     tm1.text = Desc;
                     tm1.color = DescColor;
                 }

@@ -77,13 +77,13 @@ namespace Game
                 }
             }
             y -= 630f;
-            GameObject obj3 = Statics.GetPrefabClone("Views/RatedBattleView/RatedBattleHelpRulesBgItem");
-            obj3.transform.parent = this.listPanel.transform;
-            obj3.transform.localScale = Vector3.one;
-            obj3.transform.localPosition = new Vector3(0f, y);
-            obj3.gameObject.GetChildUILabel("Label").text = this.notice;
-            UIScrollView view2 = this.listPanel.GetComponent<UIScrollView>();
-            view2.ResetPosition();
+            GameObject rulesItem = Statics.GetPrefabClone("Views/RatedBattleView/RatedBattleHelpRulesBgItem");
+            rulesItem.transform.parent = this.listPanel.transform;
+            rulesItem.transform.localScale = Vector3.one;
+            rulesItem.transform.localPosition = new Vector3(0f, y);
+            rulesItem.GetChildUILabel("Label").text = this.notice;
+            UIScrollView scrollView = this.listPanel.GetComponent<UIScrollView>();
+            scrollView.ResetPosition();
             this.timeLabel.text = Statics.GetFullTime(this.timeout, "{0}:{1}:{2}", true);
             TimerCallBack onTimer = delegate (TimerArgs timer) {
                 this.timeout = timer.Second;
