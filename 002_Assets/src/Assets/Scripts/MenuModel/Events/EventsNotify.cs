@@ -133,16 +133,9 @@ namespace Game
                         foreach (JArray arr in (JArray)data[2])
                             EventsModel.EventsDataQueue.Enqueue(arr);
                     }
-                    if (data[1].Type == Newtonsoft.Json.Linq.JTokenType.Array)
+                    if (data[1] is JArray battle && battle.Count > 0)
                     {
-                        JArray jArray = (JArray)data[1];
-                        if (jArray.Count > 0)
-                            Messenger.Broadcast<JArray, Action<bool>>(NotifyTypes.OpenBattleWindow, jArray, handler);
-                        else
-                        {
-                            Messenger.Broadcast(NotifyTypes.GetMenuOpenInfo);
-                            Messenger.Broadcast(NotifyTypes.PopEventResult);
-                        }
+                        Messenger.Broadcast<JArray, Action<bool>>(NotifyTypes.OpenBattleWindow, battle, handler);
                     }
                     else
                     {
