@@ -143,7 +143,6 @@ namespace Game
         public void ExpImportEcho(JArray data)
         {
             List<ExpExporterModel.HeroData> list = new List<ExpExporterModel.HeroData>();
-            List<ExpExporterModel.HeroData> nowList = new List<ExpExporterModel.HeroData>();
             List<ExpExporterModel.HeroData> datas = model.list.ToList();
             model.list.Clear();
             okButton.gameObject.SetActive(false);
@@ -157,15 +156,9 @@ namespace Game
                 if (orginalData != null)
                 {
                     list.Add(orginalData);
-                    nowList.Add(info);
+                    PlayExpRunAnimation(orginalData, info);
                 }
                 model.list.Add(info);
-            }
-            for(int i = 0; i < list.Count; i++)
-            {
-                ExpExporterModel.HeroData nowData = nowList[i];
-                var currentData = list[i];
-                PlayExpRunAnimation(currentData, nowData);
             }
             var ctl = panel.GetComponentInChildren<AdvenceListContent>();
             ctl.SetData(list.Cast<object>().ToList());
