@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Game;
@@ -10,11 +9,6 @@ namespace Game.Tests
     // The family screens from the main screen's family button (8000 answers as a member, 8000.nofamily.json as a newcomer).
     public class FamilyTests : GameRun
     {
-        static string Reply(string file)
-        {
-            return File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), file));
-        }
-
         int Sent(string request)
         {
             lock (requests) return requests.Count(r => (r + " ").StartsWith("/new " + request + " "));

@@ -34,6 +34,12 @@ namespace Game.Tests
             }
         }
 
+        // A reply file of the server stand-in, to push it or a changed copy of it.
+        protected static string Reply(string file)
+        {
+            return File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), file));
+        }
+
         public void Dispose()
         {
             server.Stop();

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Game;
 using UnityEngine;
@@ -212,7 +211,7 @@ namespace Game.Tests
         [Fact]
         public void AClosedRecruitWindowStaysClosedWhenTheFreeDrawComes()
         {
-            server.Push(4200, File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), "4200.json")).Replace("600000", "2000"));
+            server.Push(4200, Reply("4200.json").Replace("600000", "2000"));
             LogIn();
             Click("zhaomuBtn");
             Assert.True(WaitFor(() => Shows("TimeLabel: 00:01后免费") || Shows("TimeLabel: 00:02后免费")));

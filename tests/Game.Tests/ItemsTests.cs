@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Game;
 using Xunit;
@@ -45,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void AWeaponIsEquippedWhenNoneIsInUse()
         {
-            server.Push(24001, File.ReadAllText(Path.Combine(GameServer.Server.FindReplies(), "24001.json")).Replace("true, true]", "true, false]"));
+            server.Push(24001, Reply("24001.json").Replace("true, true]", "true, false]"));
             Menu("ChengZhangButton", "ShengJiButton");
             Click("OrangeButton");
             Assert.True(WaitFor(() => Shows("equipBtnLabel: 穿戴")));

@@ -15,12 +15,6 @@ namespace Game.Tests
             return GameRun.WaitFor(done, seconds);
         }
 
-        // A reply file of the server stand-in, to push a changed copy of it.
-        static string Reply(int module)
-        {
-            return System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.Server.FindReplies(), module + ".json"));
-        }
-
         static void Shown(string text)
         {
             Assert.True(WaitFor(() => Shows(text)), "not shown: " + text + "\n" + ScreenText());
@@ -60,7 +54,7 @@ namespace Game.Tests
                 "CChargePrizeButton", "ContinueReCharge", "TenChance", "BoardButton", "GiftCodeButton", "LiChengBeiButton" })
                 Assert.True(Open(entry), entry);
             Assert.False(Open("ShareButton"));
-            server.Push(1111, Reply(1111).Replace("[false, false, false, false, false]", "[true, false, true, false, false]"));
+            server.Push(1111, Reply("1111.json").Replace("[false, false, false, false, false]", "[true, false, true, false, false]"));
             System.Func<string, bool> dot = entry => Player.Program.FindActive(entry).transform.Find("TipSprite").gameObject.activeSelf;
             Assert.True(WaitFor(() => dot("SignInButton") && dot("MonthVIPButton"), 60));
             Assert.False(dot("RechargePrizeButton") || dot("AChargePrizeButton"));
@@ -91,7 +85,7 @@ namespace Game.Tests
             ClickWhenShown("CatButton");
             Shown("DayLabel: 第七天");
             Assert.True(Shows("DayButton0(disabled)") && Shows("DayButton2(disabled)") && !Shows("DayButton1(disabled)"));
-            server.Push(7870, Reply(7870).Replace("[7870, 1, false,", "[7870, 2, true,"));
+            server.Push(7870, Reply("7870.json").Replace("[7870, 1, false,", "[7870, 2, true,"));
             Click("DayButton0");
             Assert.False(Logged("/new 7871"));
             Click("DayButton1");
@@ -141,7 +135,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Logged("/new 6101 50,2")));
             Wait(2);
             Assert.Equal(1, Count("/new 7200"));
-            server.Push(7200, Reply(7200).Replace("false, false, 0, \"每日", "true, false, 30, \"每日"));
+            server.Push(7200, Reply("7200.json").Replace("false, false, 0, \"每日", "true, false, 30, \"每日"));
             RechargeHandler.Answer(true);
             Shown("text: 血钻 x 500");
             Assert.True(Shows("DayLabel: 30") && Open("GetButton"), ScreenText());
